@@ -1,0 +1,7 @@
+namespace BranoVik
+{
+    public class ContentData
+    {
+        public int type;
+    }
+}
