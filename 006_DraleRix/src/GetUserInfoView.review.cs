@@ -173,6 +173,10 @@ namespace DraleRix
         public int currentVersion { get; set; }
 
         public string filename1 { get; set; }
+
+        public string otherFileVersion { get; set; }
+
+        public string otherFileUrl { get; set; }
     }
     public class UpdateEntity
     {

@@ -23,6 +23,7 @@ namespace PELTEFEN
         private String _email;    
         private String _username;
         private String _PCNotice; // 通知栏文案
+        private String _PCNoticex; // 操作方法文案
         public String devid { get { return _devid; } set { _devid = value; } }
         /// <summary>
         /// Inverted flag, per the existing note: 0 means encrypted and 1 means not, so a missing
@@ -52,6 +53,7 @@ namespace PELTEFEN
         public String email { get { return _email; } set { _email = value; } }
         public String username { get { return _username; } set { _username = value; } }
         public String PCNotice { get { return _PCNotice; } set { _PCNotice = value; } }
+        public String PCNoticex { get { return _PCNoticex; } set { _PCNoticex = value; } }
 
     }
 }

@@ -16,7 +16,7 @@ namespace DataType
         /// instead, and a missing English file throws. When parsing fails, t is returned as the
         /// default.
         /// </summary>
-        public object Init<T>(T t, string path)
+        public T Init<T>(T t, string path)
         {
             string fullPath = path + this.getLangType() + ".json";
             if (File.Exists(fullPath))
@@ -338,7 +338,7 @@ namespace DataType
         /// The parse result is returned even when it is null, so unlike Init a bad file yields null
         /// rather than the default t.
         /// </summary>
-        public Object InitLangType<T>(T t)
+        public T InitLangType<T>(T t)
         {
                 string languageName = "langType\\langType.json";
                 if (File.Exists(languageName))
@@ -497,5 +497,27 @@ namespace DataType
 
         public TooltipStr tooltipStr { get => _tooltipStr; set => _tooltipStr = value; }
         public TitleName titleName { get => _titleName; set => _titleName = value; }
+    }
+
+    public class CheckCodeMoudule : JmMoudule { }
+
+    public class MyDataMoudule : JmMoudule { }
+
+    public class NorviRioModule : JmMoudule { }
+
+    public class MoreMoudule : JmMoudule { }
+
+    public class GJSJMoudule : JmMoudule { }
+
+    public class JMZCMoudlue : JmMoudule { }
+
+    /// <summary>
+    /// appSettings key names; both keys must be present in the exe's .config for the setters.
+    /// </summary>
+    public static class Values
+    {
+        public const string 语言版本 = "语言版本";
+        public const string 更新工具版本号 = "更新工具版本号";
+        public const string appSetting = "appSettings";
     }
 }

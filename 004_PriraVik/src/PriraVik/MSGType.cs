@@ -32,6 +32,12 @@ namespace PriraVik
         ShowMSGVersion,
         ShowMSGOpenFile,
         ShowMSGCloseWindow,
-        ShowMSGDevUpdate
+        ShowMSGDevUpdate,
+        打印日志 = 22,
+        MSG_TYPE_MC2250CARDID = 23,
+        MSG_TYPE_GPSSJUPDATE = 24,
+        MSG_TYPE_GJSJUPDATE = 25,
+        MSG_TYPE_OPENGPSONLINE = 26,
+        MSG_TYPE_OPENGJSJ = 27
     }
 }
