@@ -1,9 +1,4 @@
 using DataType;
-using JMD;
-using JMD.Data;
-using JMD.Net;
-using JMD.Unit;
-using MyStrings;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -13,6 +8,7 @@ using PriraVik;
 using System.IO;
 using System.Windows;
 using BRAMENO.Properties;
+using NorviRio;
 namespace BRAMENO
 {
     /// <summary>
@@ -20,23 +16,23 @@ namespace BRAMENO
     /// AppDomain boundary instead of receiving a copy.
     /// </summary>
     [Serializable]
-    public class JMDPlugin : MarshalByRefObject
+    public class ZALDANOPlugin : MarshalByRefObject
     {
         /// <summary>
         /// This holds the most recently constructed instance, because each constructor call
         /// overwrites it.
         /// </summary>
-        public static JMDPlugin PluginInstance = null;
+        public static ZALDANOPlugin PluginInstance = null;
         private string PlugID = BRAMENOStr.PlugID;
         private List<LangType> LangList = new List<LangType>();
-        private MainForm mf;
+        private XBUpdateView mf;
         private LangType mCurrentLang;
         private PriraVik.DevInfo mDevInfo;
         private MSGDispatchType mMSGDispatchType;
         public string PCNotice = "";
         public string langType = "";
 
-        public JMDPlugin()
+        public ZALDANOPlugin()
         {
             LangTypeMoudules langTypeMoudules = new LangTypeMoudules();
             langTypeMoudules = langTypeMoudules.InitLangType<LangTypeMoudules>(langTypeMoudules);
@@ -80,9 +76,9 @@ namespace BRAMENO
             }
         }
 
-        public PriraVik.JMDPluginCheckData GetInfo()
+        public PriraVik.ZALDANOPluginCheckData GetInfo()
         {//插件客户端通过这个函数获取特征字，插件名和支持的语言
-            return new PriraVik.JMDPluginCheckData
+            return new PriraVik.ZALDANOPluginCheckData
             {
                 Features = Encoding.UTF8.GetBytes(BRAMENOStr.Features),
                 NameList = LangList,
@@ -106,7 +102,7 @@ namespace BRAMENO
                 // Clearing first leaves this plugin's panel as the only child of the host grid.
                 parentGrid.Children.Clear();
 
-                mf = new MainForm();
+                mf = new XBUpdateView();
                 parentGrid.Children.Add(mf);
             }
             catch (Exception)
@@ -114,7 +110,7 @@ namespace BRAMENO
             }
         }
 
-        public void SetLang(string id, LangType lang)
+        public void SetLanguage(string id, LangType lang)
         {//设置显示语言
             if (id != PlugID) return;
             // This relies on Show having already created mf.
@@ -122,7 +118,7 @@ namespace BRAMENO
             mCurrentLang = lang;
         }
 
-        public void UpdateDevInfo(string id, PriraVik.DevInfo devInfo)
+        public void UpdateDeviceInfo(string id, PriraVik.DevInfo devInfo)
         {//更新设备信息
             if (id != PlugID) return;
 
@@ -131,10 +127,10 @@ namespace BRAMENO
             mDevInfo = devInfo;
             switch (devInfo.connetType)//更新设备连接信息时相应通知插件
             {
-                case JMDConnetType.update:
+                case ZALDANOConnetType.ConnetDev:
                     mf.DevUpdaInfoRefresh(mDevInfo);
                     break;
-                case JMDConnetType.offconnect:
+                case ZALDANOConnetType.OffConnetDev:
                     mf.DevOffConnet();
                     break;
                 // Other connect types are only recorded.
@@ -143,7 +139,7 @@ namespace BRAMENO
             }
         }
 
-        public bool SetMSG(MSGType type, object msg)
+        public bool SetMSG(MSGType type, object msg = null)
         {//插件向主程序发送消息
             try
             {
@@ -158,7 +154,7 @@ namespace BRAMENO
             }
         }
 
-        public void SetMSGDispather(string id, MSGDispatchType MSGDispatch)
+        public void SetMSGDispatcher(string id, MSGDispatchType MSGDispatch)
         {
             if (id != PlugID) return;
             mMSGDispatchType = MSGDispatch;

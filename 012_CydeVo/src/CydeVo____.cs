@@ -1,7 +1,7 @@
 using DataType;
 using DraleRix;
 using PriraVik;
-using JMDPlugin;
+using static GJSJ.ZALDANOPlugin;
 using Log;
 using System;
 using System.Collections.Generic;
@@ -94,9 +94,9 @@ namespace CydeVo
            
             //使用串口管理类
             serialManager = SerialManage.GetSerialManageInstance(MySerialPort_DataReceived);
-            serialManager.currentFunctionModule = SerialManage.CurrentFunctionModule.Updata_Module;
+            serialManager.currentFunctionModule = SerialManage.CurrentFunctionModule.CydeVoModule;
             //初始化界面为空
-            PluginInstance.SetMSG(MSGType.MsgType_SetBrowerVisiablity, 0);
+            PluginInstance.SetMSG(MSGType.CydeVoModule, 0);
 
         }
         
@@ -150,16 +150,16 @@ namespace CydeVo
             this.Dispatcher.Invoke(new Action(delegate()
             {
                 starUpdate.IsEnabled = true;
-                updateTextbox(operation_tb, getDicString(Name.devWantToUpdate));
+                updateTextbox(operation_tb, getDicString("devWantToUpdate"));
             }), null);
         }
 
         ///发送到升级页面的 设备已经 断开连接
         public void DevOffConnet()
         {
-            updateTextbox(operation_tb, getDicString(Name.devIsClose));
+            updateTextbox(operation_tb, getDicString("devIsClose"));
             this.Dispatcher.Invoke(new Action(delegate() { starUpdate.IsEnabled = false; }), null);
-            PluginInstance.SetMSG(MSGType.MsgType_LockHost, LockHostType.LockHostType_UnLock);
+            PluginInstance.SetMSG(MSGType.LockHost, LockHostType.Unlock);
             send_data = false;
             send_begin = false;
             isStart = false;
@@ -185,27 +185,27 @@ namespace CydeVo
                 for (int i = 0; i < 3; i++)
                 {
                     string json;
-                    if (jnm.httpPost("http://www.vendor.example:80/xyupdate/getupdateinfo.action?lang=" + langString.getLangType() + "&devtype=1", "", out json) == NorreLorManager.UpdateStatus.OK)
+                    if (jnm.httpPost("http://www.vendor.example:80/xyupdate/getupdateinfo.action?lang=" + langString.getLangType() + "&devtype=1", "", out json) == NorreLorManager.UpdateStatus.Net_OK)
                     {
-                        updateInfo = JMDJsonManager.ParseJSON<DevUpdateInfo>(json);
+                        updateInfo = ZALDANOJsonManager.ParseJSON<DevUpdateInfo>(json);
                         downFilePath = updateInfo.filePath;
                         downForceFilePath = updateInfo.filePathForce;
 
-                        updateTextbox(operation_tb, getDicString(Name.devWillUpdate));
+                        updateTextbox(operation_tb, getDicString("devWillUpdate"));
 
                         this.Dispatcher.Invoke(new Action(delegate() { starUpdate.IsEnabled = true; }), null);
                         break;
                     }
                     else
                     {
-                        updateTextbox(operation_tb, getDicString(Name.cantGetUpdateVersion));
+                        updateTextbox(operation_tb, getDicString("cantGetUpdateVersion"));
                         Thread.Sleep(8000);
                     }
                 }
             }
             catch (Exception e)
             {
-                JMDLog.WriteLog(e);
+                ZALDANOLog.WriteLog(e);
             }
         }
 
@@ -214,11 +214,11 @@ namespace CydeVo
             string json = "";
             Dictionary<string, string> dic = new Dictionary<string, string>();
             dic.Add("devid", "cydevo");
-            NorreLorManager.UpdateStatus status = jnm.httpPostFor48(notifyUrl + "&devtype=1&lang=" + langString.getLangType(), JMDJsonManager.SwitchToJSON(dic), out json);
+            NorreLorManager.UpdateStatus status = jnm.httpPostFor48(notifyUrl + "&devtype=1&lang=" + langString.getLangType(), ZALDANOJsonManager.SwitchToJSON(dic), out json);
 
-            if (status == NorreLorManager.UpdateStatus.OK)
+            if (status == NorreLorManager.UpdateStatus.Net_OK)
             {
-                NotityInfoEntity entity = JMDJsonManager.ParseJSON<NotityInfoEntity>(json);
+                PELTEFEN.JMNotityEntity entity = ZALDANOJsonManager.ParseJSON<PELTEFEN.JMNotityEntity>(json);
                 this.Dispatcher.Invoke(new Action(delegate()
                 {
                     updateTextbox(updateMessage_tb, entity.contentData != null ? entity.contentData.PCNotice : "");
@@ -267,10 +267,10 @@ namespace CydeVo
                 {
                     updateInfo.filePath = downFilePath + "_" + devLangType;
                 }
-                switch (jnm.httpDownload("http://www.vendor.example:80/xyupdate/download.action", JMDJsonManager.SwitchToJSON(updateInfo), out data, out status))
+                switch (jnm.httpDownload("http://www.vendor.example:80/xyupdate/download.action", ZALDANOJsonManager.SwitchToJSON(updateInfo), out data, out status))
                 {
                     
-                    case NorreLorManager.UpdateStatus.OK:
+                    case NorreLorManager.UpdateStatus.Net_OK:
                         if ((data != null) && (status == data.Length))
                         {
                             this.Dispatcher.Invoke(new Action(delegate() { starUpdate.IsEnabled = false; }), null);
@@ -281,7 +281,7 @@ namespace CydeVo
                             //升级设备的过程
 
                             new Thread(ReBootDev).Start();
-                            PluginInstance.SetMSG(MSGType.MsgType_LockHost, LockHostType.LockHostType_Lock);
+                            PluginInstance.SetMSG(MSGType.LockHost, LockHostType.Lock);
 
                         }
                         else
@@ -290,16 +290,16 @@ namespace CydeVo
                         }
 
                         break;
-                    case NorreLorManager.UpdateStatus.NoFileInfo:
+                    case NorreLorManager.UpdateStatus.Net_Error:
                         isStart = false;
-                        updateTextbox(operation_tb, getDicString(Name.cantGetUpdateFile));
+                        updateTextbox(operation_tb, getDicString("cantGetUpdateFile"));
                         break;
-                    case NorreLorManager.UpdateStatus.NetError:
-                        updateTextbox(operation_tb, getDicString(Name.cantGetUpdateFile));
+                    case NorreLorManager.UpdateStatus.Net_RError:
+                        updateTextbox(operation_tb, getDicString("cantGetUpdateFile"));
                         isStart = false;
                         break;
-                    case NorreLorManager.UpdateStatus.ParameterError:
-                        updateTextbox(operation_tb, getDicString(Name.cantGetUpdateVersion));
+                    case NorreLorManager.UpdateStatus.Net_Unknow:
+                        updateTextbox(operation_tb, getDicString("cantGetUpdateVersion"));
                         break;
                     default:
                         break;
@@ -307,7 +307,7 @@ namespace CydeVo
             }
             catch (Exception ex)
             {
-                JMDLog.WriteLog(ex);
+                ZALDANOLog.WriteLog(ex);
             }
         }
 
@@ -412,7 +412,7 @@ namespace CydeVo
             catch (Exception e)
             {
                 MessageBox.Show("情先选择升级文件");
-                JMDLog.WriteLog(e);
+                ZALDANOLog.WriteLog(e);
             }
         }
         private static byte[] strToHexByte_2(string hexString)
@@ -429,7 +429,7 @@ namespace CydeVo
             }
             catch (Exception e)
             {
-                JMDLog.WriteLog(e);
+                ZALDANOLog.WriteLog(e);
                 return null;
             }
         }
@@ -441,9 +441,9 @@ namespace CydeVo
                 byte[] data = null;
                 int status = 0;
                 updateInfo.filePath = downForceFilePath + "_" + devLangType;
-                switch (jnm.httpDownload("http://www.vendor.example:80/xyupdate/download.action", JMDJsonManager.SwitchToJSON(updateInfo), out data, out status))
+                switch (jnm.httpDownload("http://www.vendor.example:80/xyupdate/download.action", ZALDANOJsonManager.SwitchToJSON(updateInfo), out data, out status))
                 {
-                    case NorreLorManager.UpdateStatus.OK:
+                    case NorreLorManager.UpdateStatus.Net_OK:
                         if ((data != null) && (status == data.Length))
                         {
                             forceFileData = data;
@@ -451,11 +451,11 @@ namespace CydeVo
                         }
 
                         break;
-                    case NorreLorManager.UpdateStatus.NoFileInfo:
-                        updateTextbox(operation_tb, getDicString(Name.cantGetUpdateFile));
+                    case NorreLorManager.UpdateStatus.Net_Error:
+                        updateTextbox(operation_tb, getDicString("cantGetUpdateFile"));
                         break;
-                    case NorreLorManager.UpdateStatus.NetError:
-                        updateTextbox(operation_tb, getDicString(Name.cantGetUpdateFile));
+                    case NorreLorManager.UpdateStatus.Net_RError:
+                        updateTextbox(operation_tb, getDicString("cantGetUpdateFile"));
                         break;
                     default:
                         break;
@@ -463,17 +463,18 @@ namespace CydeVo
             }
             catch (Exception e)
             {
-                JMDLog.WriteLog(e);
+                ZALDANOLog.WriteLog(e);
             }
         }
 
         private void ReBootDev()
         {
-            updateTextbox(operation_tb, getDicString(Name.sendResetCmd));
+            updateTextbox(operation_tb, getDicString("sendResetCmd"));
 
-            serialManager.SendData(SerialPortDataCmdUtil.reBootDevCmd());
+            byte[] reBootCmd = SerialPortDataCmdUtil.reBootDevCmd();
+            serialManager.SendData(reBootCmd);
             Thread.Sleep(500);
-            JMDLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(tx_data), "TX:");
+            ZALDANOLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(reBootCmd), "TX:");
         }
         byte reBootDevData;
         private void MySerialPort_DataReceived(byte[] buffer)
@@ -488,7 +489,7 @@ namespace CydeVo
             }
             mData.AddRange(buffer);
 
-            JMDLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(buffer), "GetData");
+            ZALDANOLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(buffer), "GetData");
             if (devLangType != null || devLangType != "")
             {
                 switch (buffer[0])
@@ -636,7 +637,7 @@ namespace CydeVo
                     num[0] = temp_num[0];
 
                     this.serialManager.SendData(num, 0, 4);
-                    JMDLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(tx_data), "TX:");
+                    ZALDANOLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(tx_data), "TX:");
                     Thread.Sleep(2000);
 
                     do
@@ -684,7 +685,7 @@ namespace CydeVo
                                     tx_data[i2] = buff[i2];
                                 }
                                 this.serialManager.SendData(tx_data, 0, 256);
-                                JMDLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(tx_data), "TX:");
+                                ZALDANOLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(tx_data), "TX:");
                                 this.Dispatcher.BeginInvoke(Invoke_1);
                                 Thread.Sleep(100);
                             }
@@ -694,17 +695,17 @@ namespace CydeVo
                             {
                                 Dispatcher.Invoke(new Action(delegate() { updateProgressBar.Value = ((int)package_num); }), null);
 
-                                updateTextbox(operation_tb, getDicString(Name.updateSuccese));
+                                updateTextbox(operation_tb, getDicString("updateSuccese"));
 
-                                PluginInstance.SetMSG(MSGType.MsgType_SuccessBox, langString.promptForAction.updateSucceed);
-                                PluginInstance.SetMSG(MSGType.MsgType_LockHost, LockHostType.LockHostType_UnLock);
+                                PluginInstance.SetMSG(MSGType.ShowMessageDialog, langString.promptForAction.updateSucceed);
+                                PluginInstance.SetMSG(MSGType.LockHost, LockHostType.Unlock);
                                 return;
 
                             }
                             else if (flag_t == 0)
                             {
-                                updateTextbox(operation_tb, getDicString(Name.updateFail));
-                                PluginInstance.SetMSG(MSGType.MsgType_SuccessBox, langString.promptForAction.pleaseRestartDev);
+                                updateTextbox(operation_tb, getDicString("updateFail"));
+                                PluginInstance.SetMSG(MSGType.ShowMessageDialog, langString.promptForAction.pleaseRestartDev);
                                 isStart = true;
                                 send_begin = false;
                                 send_data = false;
@@ -724,7 +725,7 @@ namespace CydeVo
                                     tx_data[i2] = buff[i2];
                                 }
                                 this.serialManager.SendData(tx_data, 0, 256);
-                                JMDLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(tx_data), "TX:");
+                                ZALDANOLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(tx_data), "TX:");
                                 this.Dispatcher.BeginInvoke(Invoke_1);
                                 Thread.Sleep(100);
                             }
@@ -739,21 +740,21 @@ namespace CydeVo
                             }
                             this.Dispatcher.BeginInvoke(Invoke_1);
                             this.serialManager.SendData(tx_data, 0, 256);
-                            JMDLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(tx_data), "TX:");
+                            ZALDANOLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(tx_data), "TX:");
                             Thread.Sleep(100);
                             Thread.Sleep(2200);
                             if (data_finish)
                             {
                                 Dispatcher.Invoke(new Action(delegate() { updateProgressBar.Value = ((int)package_num); }), null);
-                                updateTextbox(operation_tb, getDicString(Name.updateSuccese));
-                                PluginInstance.SetMSG(MSGType.MsgType_SuccessBox, langString.promptForAction.updateSucceed);
-                                PluginInstance.SetMSG(MSGType.MsgType_LockHost, LockHostType.LockHostType_UnLock);
+                                updateTextbox(operation_tb, getDicString("updateSuccese"));
+                                PluginInstance.SetMSG(MSGType.ShowMessageDialog, langString.promptForAction.updateSucceed);
+                                PluginInstance.SetMSG(MSGType.LockHost, LockHostType.Unlock);
                                 return;
                             }
                             else if (flag_t == 0)
                             {
-                                updateTextbox(operation_tb, getDicString(Name.updateFail));
-                                PluginInstance.SetMSG(MSGType.MsgType_SuccessBox, langString.promptForAction.pleaseRestartDev);
+                                updateTextbox(operation_tb, getDicString("updateFail"));
+                                PluginInstance.SetMSG(MSGType.ShowMessageDialog, langString.promptForAction.pleaseRestartDev);
                                 isStart = true;
                                 send_begin = false;
                                 send_data = false;
@@ -775,7 +776,7 @@ namespace CydeVo
                                     tx_data[i2] = buff[i2];
                                 }
                                 this.serialManager.SendData(tx_data, 0, 256);
-                                JMDLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(tx_data), "TX:");
+                                ZALDANOLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(tx_data), "TX:");
                                 this.Dispatcher.BeginInvoke(Invoke_1);
                                 Thread.Sleep(100);
                             }
@@ -783,15 +784,15 @@ namespace CydeVo
                             if (data_finish)
                             {
                                 Dispatcher.Invoke(new Action(delegate() { updateProgressBar.Value = ((int)package_num); }), null);
-                                updateTextbox(operation_tb, getDicString(Name.updateSuccese));
-                                PluginInstance.SetMSG(MSGType.MsgType_SuccessBox, langString.promptForAction.updateSucceed);
-                                PluginInstance.SetMSG(MSGType.MsgType_LockHost, LockHostType.LockHostType_UnLock);
+                                updateTextbox(operation_tb, getDicString("updateSuccese"));
+                                PluginInstance.SetMSG(MSGType.ShowMessageDialog, langString.promptForAction.updateSucceed);
+                                PluginInstance.SetMSG(MSGType.LockHost, LockHostType.Unlock);
                                 return;
                             }
                             else if (flag_t == 0)
                             {
-                                updateTextbox(operation_tb, getDicString(Name.updateFail));
-                                PluginInstance.SetMSG(MSGType.MsgType_SuccessBox, langString.promptForAction.pleaseRestartDev);
+                                updateTextbox(operation_tb, getDicString("updateFail"));
+                                PluginInstance.SetMSG(MSGType.ShowMessageDialog, langString.promptForAction.pleaseRestartDev);
                                 isStart = true;
                                 send_begin = false;
                                 send_data = false;
@@ -809,7 +810,7 @@ namespace CydeVo
                                     tx_data[i2] = buff[i2];
                                 }
                                 this.serialManager.SendData(tx_data, 0, 256);
-                                JMDLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(tx_data), "TX:");
+                                ZALDANOLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(tx_data), "TX:");
                                 this.Dispatcher.BeginInvoke(Invoke_1);
                                 Thread.Sleep(100);
                             }
@@ -824,22 +825,22 @@ namespace CydeVo
                             }
                             this.Dispatcher.BeginInvoke(Invoke_1);
                             this.serialManager.SendData(tx_data, 0, 256);
-                            JMDLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(tx_data), "TX:");
+                            ZALDANOLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(tx_data), "TX:");
                             Thread.Sleep(100);
                             isStart = false;
                             Thread.Sleep(2200);
                             if (data_finish)
                             {
 
-                                updateTextbox(operation_tb, getDicString(Name.updateSuccese));
-                                PluginInstance.SetMSG(MSGType.MsgType_SuccessBox, langString.promptForAction.updateSucceed);
-                                PluginInstance.SetMSG(MSGType.MsgType_LockHost, LockHostType.LockHostType_UnLock);
+                                updateTextbox(operation_tb, getDicString("updateSuccese"));
+                                PluginInstance.SetMSG(MSGType.ShowMessageDialog, langString.promptForAction.updateSucceed);
+                                PluginInstance.SetMSG(MSGType.LockHost, LockHostType.Unlock);
                                 return;
                             }
                             else if (flag_t == 0)
                             {
-                                updateTextbox(operation_tb, getDicString(Name.updateFail));
-                                PluginInstance.SetMSG(MSGType.MsgType_SuccessBox, langString.promptForAction.pleaseRestartDev);
+                                updateTextbox(operation_tb, getDicString("updateFail"));
+                                PluginInstance.SetMSG(MSGType.ShowMessageDialog, langString.promptForAction.pleaseRestartDev);
                                 isStart = true;
                                 send_begin = false;
                                 send_data = false;
@@ -861,7 +862,7 @@ namespace CydeVo
                                     tx_data[i2] = buff[i2];
                                 }
                                 this.serialManager.SendData(tx_data, 0, 256);
-                                JMDLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(tx_data), "TX:");
+                                ZALDANOLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(tx_data), "TX:");
                                 this.Dispatcher.BeginInvoke(Invoke_1);
                                 Thread.Sleep(100);
                             }
@@ -869,15 +870,15 @@ namespace CydeVo
                             Thread.Sleep(2200);
                             if (data_finish)
                             {
-                                updateTextbox(operation_tb, getDicString(Name.updateSuccese));
-                                PluginInstance.SetMSG(MSGType.MsgType_SuccessBox, langString.promptForAction.updateSucceed);
-                                PluginInstance.SetMSG(MSGType.MsgType_LockHost, LockHostType.LockHostType_UnLock);
+                                updateTextbox(operation_tb, getDicString("updateSuccese"));
+                                PluginInstance.SetMSG(MSGType.ShowMessageDialog, langString.promptForAction.updateSucceed);
+                                PluginInstance.SetMSG(MSGType.LockHost, LockHostType.Unlock);
                                 return;
                             }
                             else if (flag_t == 0)
                             {
-                                updateTextbox(operation_tb, getDicString(Name.updateFail));
-                                PluginInstance.SetMSG(MSGType.MsgType_SuccessBox, langString.promptForAction.pleaseRestartDev);
+                                updateTextbox(operation_tb, getDicString("updateFail"));
+                                PluginInstance.SetMSG(MSGType.ShowMessageDialog, langString.promptForAction.pleaseRestartDev);
                                 isStart = true;
                                 send_begin = false;
                                 send_data = false;
@@ -895,7 +896,7 @@ namespace CydeVo
                                     tx_data[i2] = buff[i2];
                                 }
                                 this.serialManager.SendData(tx_data, 0, 256);
-                                JMDLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(tx_data), "TX:");
+                                ZALDANOLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(tx_data), "TX:");
                                 this.Dispatcher.BeginInvoke(Invoke_1);
                                 Thread.Sleep(100);
                             }
@@ -910,21 +911,21 @@ namespace CydeVo
                             }
                             this.Dispatcher.BeginInvoke(Invoke_1);
                             this.serialManager.SendData(tx_data, 0, 256);
-                            JMDLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(tx_data), "TX:");
+                            ZALDANOLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(tx_data), "TX:");
                             Thread.Sleep(100);
                             Thread.Sleep(2200);
                             if (data_finish)
                             {
-                                updateTextbox(operation_tb, getDicString(Name.updateSuccese));
-                                PluginInstance.SetMSG(MSGType.MsgType_SuccessBox, langString.promptForAction.updateSucceed);
-                                PluginInstance.SetMSG(MSGType.MsgType_LockHost, LockHostType.LockHostType_UnLock);
+                                updateTextbox(operation_tb, getDicString("updateSuccese"));
+                                PluginInstance.SetMSG(MSGType.ShowMessageDialog, langString.promptForAction.updateSucceed);
+                                PluginInstance.SetMSG(MSGType.LockHost, LockHostType.Unlock);
                                 return;
                             }
                             else if (flag_t == 0)
                             {
 
-                                updateTextbox(operation_tb, getDicString(Name.updateFail));
-                                PluginInstance.SetMSG(MSGType.MsgType_SuccessBox, langString.promptForAction.pleaseRestartDev);
+                                updateTextbox(operation_tb, getDicString("updateFail"));
+                                PluginInstance.SetMSG(MSGType.ShowMessageDialog, langString.promptForAction.pleaseRestartDev);
                                 isStart = true;
                                 send_begin = false;
                                 send_data = false;
@@ -946,7 +947,7 @@ namespace CydeVo
                                     tx_data[i2] = buff[i2];
                                 }
                                 this.serialManager.SendData(tx_data, 0, 256);
-                                JMDLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(tx_data), "TX:");
+                                ZALDANOLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(tx_data), "TX:");
                                 this.Dispatcher.BeginInvoke(Invoke_1);
                                 Thread.Sleep(100);
                             }
@@ -954,15 +955,15 @@ namespace CydeVo
                             if (data_finish)
                             {
                                 Dispatcher.Invoke(new Action(delegate() { updateProgressBar.Value = ((int)package_num); }), null);
-                                updateTextbox(operation_tb, getDicString(Name.updateSuccese));
-                                PluginInstance.SetMSG(MSGType.MsgType_SuccessBox, langString.promptForAction.updateSucceed);
-                                PluginInstance.SetMSG(MSGType.MsgType_LockHost, LockHostType.LockHostType_UnLock);
+                                updateTextbox(operation_tb, getDicString("updateSuccese"));
+                                PluginInstance.SetMSG(MSGType.ShowMessageDialog, langString.promptForAction.updateSucceed);
+                                PluginInstance.SetMSG(MSGType.LockHost, LockHostType.Unlock);
                                 return;
                             }
                             else if (flag_t == 0)
                             {
-                                updateTextbox(operation_tb, getDicString(Name.updateFail));
-                                PluginInstance.SetMSG(MSGType.MsgType_SuccessBox, langString.promptForAction.pleaseRestartDev);
+                                updateTextbox(operation_tb, getDicString("updateFail"));
+                                PluginInstance.SetMSG(MSGType.ShowMessageDialog, langString.promptForAction.pleaseRestartDev);
                                 isStart = true;
                                 send_begin = false;
                                 send_data = false;
@@ -980,7 +981,7 @@ namespace CydeVo
                                     tx_data[i2] = buff[i2];
                                 }
                                 this.serialManager.SendData(tx_data, 0, 256);
-                                JMDLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(tx_data), "TX:");
+                                ZALDANOLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(tx_data), "TX:");
                                 this.Dispatcher.BeginInvoke(Invoke_1);
                                 Thread.Sleep(100);
                             }
@@ -995,21 +996,21 @@ namespace CydeVo
                             }
                             this.Dispatcher.BeginInvoke(Invoke_1);
                             this.serialManager.SendData(tx_data, 0, 256);
-                            JMDLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(tx_data), "TX:");
+                            ZALDANOLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(tx_data), "TX:");
                             Thread.Sleep(100);
                             Thread.Sleep(2200);
                             if (data_finish)
                             {
                                 Dispatcher.Invoke(new Action(delegate() { updateProgressBar.Value = ((int)package_num); }), null);
-                                updateTextbox(operation_tb, getDicString(Name.updateSuccese));
-                                PluginInstance.SetMSG(MSGType.MsgType_SuccessBox, langString.promptForAction.updateSucceed);
-                                PluginInstance.SetMSG(MSGType.MsgType_LockHost, LockHostType.LockHostType_UnLock);
+                                updateTextbox(operation_tb, getDicString("updateSuccese"));
+                                PluginInstance.SetMSG(MSGType.ShowMessageDialog, langString.promptForAction.updateSucceed);
+                                PluginInstance.SetMSG(MSGType.LockHost, LockHostType.Unlock);
                                 return;
                             }
                             else if (flag_t == 0)
                             {
-                                updateTextbox(operation_tb, getDicString(Name.updateFail));
-                                PluginInstance.SetMSG(MSGType.MsgType_SuccessBox, langString.promptForAction.pleaseRestartDev);
+                                updateTextbox(operation_tb, getDicString("updateFail"));
+                                PluginInstance.SetMSG(MSGType.ShowMessageDialog, langString.promptForAction.pleaseRestartDev);
                                 isStart = true;
                                 send_begin = false;
                                 send_data = false;
@@ -1031,7 +1032,7 @@ namespace CydeVo
                                     tx_data[i2] = buff[i2];
                                 }
                                 this.serialManager.SendData(tx_data, 0, 256);
-                                JMDLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(tx_data), "TX:");
+                                ZALDANOLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(tx_data), "TX:");
                                 this.Dispatcher.BeginInvoke(Invoke_1);
                                 Thread.Sleep(100);
                             }
@@ -1039,15 +1040,15 @@ namespace CydeVo
                             if (data_finish)
                             {
                                 Dispatcher.Invoke(new Action(delegate() { updateProgressBar.Value = ((int)package_num); }), null);
-                                updateTextbox(operation_tb, getDicString(Name.updateSuccese));
-                                PluginInstance.SetMSG(MSGType.MsgType_SuccessBox, langString.promptForAction.updateSucceed);
-                                PluginInstance.SetMSG(MSGType.MsgType_LockHost, LockHostType.LockHostType_UnLock);
+                                updateTextbox(operation_tb, getDicString("updateSuccese"));
+                                PluginInstance.SetMSG(MSGType.ShowMessageDialog, langString.promptForAction.updateSucceed);
+                                PluginInstance.SetMSG(MSGType.LockHost, LockHostType.Unlock);
                                 return;
                             }
                             else if (flag_t == 0)
                             {
-                                updateTextbox(operation_tb, getDicString(Name.updateFail));
-                                PluginInstance.SetMSG(MSGType.MsgType_SuccessBox, langString.promptForAction.pleaseRestartDev);
+                                updateTextbox(operation_tb, getDicString("updateFail"));
+                                PluginInstance.SetMSG(MSGType.ShowMessageDialog, langString.promptForAction.pleaseRestartDev);
                                 isStart = true;
                                 send_begin = false;
                                 send_data = false;
@@ -1065,7 +1066,7 @@ namespace CydeVo
                                     tx_data[i2] = buff[i2];
                                 }
                                 this.serialManager.SendData(tx_data, 0, 256);
-                                JMDLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(tx_data), "TX:");
+                                ZALDANOLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(tx_data), "TX:");
                                 this.Dispatcher.BeginInvoke(Invoke_1);
                                 Thread.Sleep(100);
                             }
@@ -1079,21 +1080,21 @@ namespace CydeVo
                                 tx_data[last_num + i2] = 0x00;
                             }
                             this.serialManager.SendData(tx_data, 0, 256);
-                            JMDLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(tx_data), "TX:");
+                            ZALDANOLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(tx_data), "TX:");
                             Thread.Sleep(100);
                             Thread.Sleep(2200);
                             if (data_finish)
                             {
                                 Dispatcher.Invoke(new Action(delegate() { updateProgressBar.Value = ((int)package_num); }), null);
-                                updateTextbox(operation_tb, getDicString(Name.updateSuccese));
-                                PluginInstance.SetMSG(MSGType.MsgType_SuccessBox, langString.promptForAction.updateSucceed);
-                                PluginInstance.SetMSG(MSGType.MsgType_LockHost, LockHostType.LockHostType_UnLock);
+                                updateTextbox(operation_tb, getDicString("updateSuccese"));
+                                PluginInstance.SetMSG(MSGType.ShowMessageDialog, langString.promptForAction.updateSucceed);
+                                PluginInstance.SetMSG(MSGType.LockHost, LockHostType.Unlock);
                                 return;
                             }
                             else if (flag_t == 0)
                             {
-                                updateTextbox(operation_tb, getDicString(Name.updateFail));
-                                PluginInstance.SetMSG(MSGType.MsgType_SuccessBox, langString.promptForAction.pleaseRestartDev);
+                                updateTextbox(operation_tb, getDicString("updateFail"));
+                                PluginInstance.SetMSG(MSGType.ShowMessageDialog, langString.promptForAction.pleaseRestartDev);
                                 isStart = true;
                                 send_begin = false;
                                 send_data = false;
@@ -1133,7 +1134,7 @@ namespace CydeVo
                     b = tx_data[0];
                     this.serialManager.SendData(tx_data, 0, 4);
                     Thread.Sleep(800);
-                    JMDLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(tx_data), "TX:");
+                    ZALDANOLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(tx_data), "TX:");
                     Thread.Sleep(800);
                     if (plus)
                     {
@@ -1182,13 +1183,13 @@ namespace CydeVo
                         #endregion
 
                         this.serialManager.SendData(tx_data, 0, 12);
-                        JMDLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(tx_data), "TX:");
+                        ZALDANOLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(tx_data), "TX:");
 
                         Thread.Sleep(2000);
 
                         isRestart = false;
                         #region
-                        PluginInstance.SetMSG(MSGType.MsgType_LockHost, LockHostType.LockHostType_Lock);
+                        PluginInstance.SetMSG(MSGType.LockHost, LockHostType.Lock);
                         if ((true == this.send_begin) && serialManager.IsOpen() && true == this.isStart)
                         {
                             Dispatcher.Invoke(new Action(delegate()
@@ -1223,7 +1224,7 @@ namespace CydeVo
                             this.serialManager.SendData(tx_data, 0, 133);
 
                             Thread.Sleep(100);
-                            JMDLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(tx_data), "TX:");
+                            ZALDANOLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(tx_data), "TX:");
                             while (true)
                             {
                                 if (send_data) { send_begin = false; break; }
@@ -1238,8 +1239,8 @@ namespace CydeVo
                             else
                             {
                                 send_begin = false;
-                                updateTextbox(operation_tb, getDicString(Name.updateFail));
-                                PluginInstance.SetMSG(MSGType.MsgType_SuccessBox, langString.promptForAction.pleaseRestartDev);
+                                updateTextbox(operation_tb, getDicString("updateFail"));
+                                PluginInstance.SetMSG(MSGType.ShowMessageDialog, langString.promptForAction.pleaseRestartDev);
                                 isStart = true;
                                 send_begin = false;
                                 send_data = false;
@@ -1249,7 +1250,7 @@ namespace CydeVo
                         }
 
 
-                        updateTextbox(operation_tb, getDicString(Name.startClumsWithDev));
+                        updateTextbox(operation_tb, getDicString("startClumsWithDev"));
                         if (send_data && serialManager.IsOpen() && isStart)
                         {
 
@@ -1279,7 +1280,7 @@ namespace CydeVo
 
                                     serialManager.DiscardInBuffer();
                                     this.serialManager.SendData(tx_data, 0, 1029);
-                                    JMDLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(tx_data.Take(10).ToArray()), "TX:");
+                                    ZALDANOLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(tx_data.Take(10).ToArray()), "TX:");
                                     Thread.Sleep(150);
                                     if (isRestart)
                                     { return; }
@@ -1287,9 +1288,9 @@ namespace CydeVo
                                 }
                                 else
                                 {
-                                    updateTextbox(operation_tb, getDicString(Name.updateFail));
+                                    updateTextbox(operation_tb, getDicString("updateFail"));
 
-                                    PluginInstance.SetMSG(MSGType.MsgType_SuccessBox, langString.promptForAction.pleaseRestartDev);
+                                    PluginInstance.SetMSG(MSGType.ShowMessageDialog, langString.promptForAction.pleaseRestartDev);
                                     uploadErrorLog();
                                     isStart = true;
                                     send_begin = false;
@@ -1317,13 +1318,13 @@ namespace CydeVo
                                 tx_data[1028] = (byte)(0x5B ^ (XOR_type));
                                 serialManager.DiscardInBuffer();
                                 this.serialManager.SendData(tx_data, 0, 1029);
-                                JMDLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(tx_data.Take(10).ToArray()), "TX:");
+                                ZALDANOLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(tx_data.Take(10).ToArray()), "TX:");
                                 Thread.Sleep(800);
                             }
                             else
                             {
-                                updateTextbox(operation_tb, getDicString(Name.updateFail));
-                                PluginInstance.SetMSG(MSGType.MsgType_SuccessBox, langString.promptForAction.pleaseRestartDev);
+                                updateTextbox(operation_tb, getDicString("updateFail"));
+                                PluginInstance.SetMSG(MSGType.ShowMessageDialog, langString.promptForAction.pleaseRestartDev);
                                 isStart = true;
                                 send_begin = false;
                                 send_data = false;
@@ -1343,9 +1344,9 @@ namespace CydeVo
 
 
                                 new Thread(updateSuccese).Start();
-                                updateTextbox(operation_tb, getDicString(Name.updateSuccese));
-                                PluginInstance.SetMSG(MSGType.MsgType_SuccessBox, langString.promptForAction.updateSucceed);
-                                PluginInstance.SetMSG(MSGType.MsgType_LockHost, LockHostType.LockHostType_UnLock);
+                                updateTextbox(operation_tb, getDicString("updateSuccese"));
+                                PluginInstance.SetMSG(MSGType.ShowMessageDialog, langString.promptForAction.updateSucceed);
+                                PluginInstance.SetMSG(MSGType.LockHost, LockHostType.Unlock);
                                 send_data = false;
 
                                 return;
@@ -1353,8 +1354,8 @@ namespace CydeVo
                             else
                             {
 
-                                updateTextbox(operation_tb, getDicString(Name.updateFail));
-                                PluginInstance.SetMSG(MSGType.MsgType_SuccessBox, langString.promptForAction.pleaseRestartDev);
+                                updateTextbox(operation_tb, getDicString("updateFail"));
+                                PluginInstance.SetMSG(MSGType.ShowMessageDialog, langString.promptForAction.pleaseRestartDev);
                                 uploadErrorLog();
                                 isStart = true;
                                 send_begin = false;
@@ -1364,8 +1365,8 @@ namespace CydeVo
                         }
                         else
                         {
-                            updateTextbox(operation_tb, getDicString(Name.updateFail));
-                            PluginInstance.SetMSG(MSGType.MsgType_SuccessBox, langString.promptForAction.pleaseRestartDev);
+                            updateTextbox(operation_tb, getDicString("updateFail"));
+                            PluginInstance.SetMSG(MSGType.ShowMessageDialog, langString.promptForAction.pleaseRestartDev);
                             isStart = true;
                             send_begin = false;
                             send_data = false;
@@ -1389,9 +1390,9 @@ namespace CydeVo
                         tx_data[10] = this.hex_byte[131930];
                         tx_data[11] = this.hex_byte[131931];
                         this.serialManager.SendData(tx_data, 0, 12);
-                        JMDLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(tx_data), "TX:");
+                        ZALDANOLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(tx_data), "TX:");
 
-                        PluginInstance.SetMSG(MSGType.MsgType_LockHost, LockHostType.LockHostType_Lock);
+                        PluginInstance.SetMSG(MSGType.LockHost, LockHostType.Lock);
                         Thread.Sleep(2000);
 
                         isRestart = false;
@@ -1429,7 +1430,7 @@ namespace CydeVo
                             this.serialManager.SendData(tx_data, 0, 133);
 
                             Thread.Sleep(100);
-                            JMDLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(tx_data), "TX:");
+                            ZALDANOLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(tx_data), "TX:");
                             while (true)
                             {
 
@@ -1444,8 +1445,8 @@ namespace CydeVo
                             }
                             else
                             {
-                                updateTextbox(operation_tb, getDicString(Name.updateFail));
-                                PluginInstance.SetMSG(MSGType.MsgType_SuccessBox, langString.promptForAction.pleaseRestartDev);
+                                updateTextbox(operation_tb, getDicString("updateFail"));
+                                PluginInstance.SetMSG(MSGType.ShowMessageDialog, langString.promptForAction.pleaseRestartDev);
                                 uploadErrorLog();
                                 isStart = true;
                                 send_begin = false;
@@ -1456,7 +1457,7 @@ namespace CydeVo
 
                         }
 
-                        updateTextbox(operation_tb, getDicString(Name.startClumsWithDev));
+                        updateTextbox(operation_tb, getDicString("startClumsWithDev"));
                         if (send_data && serialManager.IsOpen() && isStart)
                         {
 
@@ -1484,7 +1485,7 @@ namespace CydeVo
 
                                     serialManager.DiscardInBuffer();
                                     this.serialManager.SendData(tx_data, 0, 1029);
-                                    JMDLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(tx_data), "TX:");
+                                    ZALDANOLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(tx_data), "TX:");
                                     Thread.Sleep(150);
                                     if (isRestart)
                                     { return; }
@@ -1493,8 +1494,8 @@ namespace CydeVo
                                 else
                                 {
 
-                                    updateTextbox(operation_tb, getDicString(Name.updateFail));
-                                    PluginInstance.SetMSG(MSGType.MsgType_SuccessBox, langString.promptForAction.pleaseRestartDev);
+                                    updateTextbox(operation_tb, getDicString("updateFail"));
+                                    PluginInstance.SetMSG(MSGType.ShowMessageDialog, langString.promptForAction.pleaseRestartDev);
                                     isStart = true;
                                     send_begin = false;
                                     send_data = false;
@@ -1524,14 +1525,14 @@ namespace CydeVo
                                 tx_data[1028] = (byte)(0x5B);
                                 serialManager.DiscardInBuffer();
                                 this.serialManager.SendData(tx_data, 0, 1029);
-                                JMDLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(tx_data), "TX:");
+                                ZALDANOLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(tx_data), "TX:");
                                 Thread.Sleep(600);
 
                             }
                             else
                             {
-                                updateTextbox(operation_tb, getDicString(Name.updateFail));
-                                PluginInstance.SetMSG(MSGType.MsgType_SuccessBox, langString.promptForAction.pleaseRestartDev);
+                                updateTextbox(operation_tb, getDicString("updateFail"));
+                                PluginInstance.SetMSG(MSGType.ShowMessageDialog, langString.promptForAction.pleaseRestartDev);
                                 isStart = true;
                                 send_begin = false;
                                 send_data = false;
@@ -1544,9 +1545,9 @@ namespace CydeVo
                                 isStart = false;
                                 Thread.Sleep(3000);
                                 new Thread(updateSuccese).Start();
-                                updateTextbox(operation_tb, getDicString(Name.updateSuccese));
-                                PluginInstance.SetMSG(MSGType.MsgType_SuccessBox, langString.promptForAction.updateSucceed);
-                                PluginInstance.SetMSG(MSGType.MsgType_LockHost, LockHostType.LockHostType_UnLock);
+                                updateTextbox(operation_tb, getDicString("updateSuccese"));
+                                PluginInstance.SetMSG(MSGType.ShowMessageDialog, langString.promptForAction.updateSucceed);
+                                PluginInstance.SetMSG(MSGType.LockHost, LockHostType.Unlock);
                                 send_data = false;
 
                                 return;
@@ -1554,8 +1555,8 @@ namespace CydeVo
                             }
                             else
                             {
-                                updateTextbox(operation_tb, getDicString(Name.updateFail));
-                                PluginInstance.SetMSG(MSGType.MsgType_SuccessBox, langString.promptForAction.pleaseRestartDev);
+                                updateTextbox(operation_tb, getDicString("updateFail"));
+                                PluginInstance.SetMSG(MSGType.ShowMessageDialog, langString.promptForAction.pleaseRestartDev);
                                 uploadErrorLog();
                                 isStart = true;
                                 send_begin = false;
@@ -1566,8 +1567,8 @@ namespace CydeVo
                         }
                         else
                         {
-                            updateTextbox(operation_tb, getDicString(Name.updateFail));
-                            PluginInstance.SetMSG(MSGType.MsgType_SuccessBox, langString.promptForAction.pleaseRestartDev);
+                            updateTextbox(operation_tb, getDicString("updateFail"));
+                            PluginInstance.SetMSG(MSGType.ShowMessageDialog, langString.promptForAction.pleaseRestartDev);
                             uploadErrorLog();
                             isStart = true;
                             send_begin = false;
@@ -1583,7 +1584,7 @@ namespace CydeVo
             }
             catch (Exception e)
             {
-                JMDLog.WriteLog("更新出错" + e);
+                ZALDANOLog.WriteLog("更新出错" + e);
             }
 
 
@@ -1592,81 +1593,6 @@ namespace CydeVo
         byte[] hex_byte = new byte[1500000];
         byte[] stm_byte = new byte[1500000];
         int updata_mode = 0;
-        private void sendFileDataToDev()
-        {
-            send_begin = false;
-            serialManager.SendData(SerialPortDataCmdUtil.firstPageData(xor_byte, Filename, fileLength), 0, 133);
-
-            Thread.Sleep(100);
-            currentPage = 0;
-            while (currentPage < dataPages)
-            {
-                updateTextbox(operation_tb, getDicString(Name.startClumsWithDev));
-                PluginInstance.SetMSG(MSGType.MsgType_LockHost, LockHostType.LockHostType_Lock);
-                this.Dispatcher.Invoke(new Action(delegate()
-                {
-                    updateProgressBar.Maximum = dataPages;
-                    starUpdate.IsEnabled = false;
-                }), null);//显示进度条
-                Thread.Sleep(350);
-                if ((currentPage < (dataPages - 1)) && send_data == true)
-                {
-                    byte[] data = SerialPortDataCmdUtil.getFileDataForPage(currentPage, dataPages - 1, xor_byte, endData);
-                    serialManager.DiscardInBuffer();
-                    serialManager.SendData(data, 0, 1029);
-                    JMDLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(tx_data), "TX:");
-                    Thread.Sleep(150);
-                    PluginInstance.SetMSG(MSGType.MsgType_ProgressValue, Convert.ToDouble((Convert.ToDouble(currentPage) / Convert.ToDouble(dataPages))));
-                    this.Dispatcher.Invoke(new Action(delegate()
-                    {
-                        updateProgressBar.Value = ((Int32)currentPage);
-                        label1.Content = (Convert.ToDouble((currentPage) / Convert.ToDouble(dataPages) * 100).ToString("#0.00") + " %");
-                    }), null);
-                    currentPage += 1;
-
-                    send_data = false;
-
-                }
-                else if (currentPage == (dataPages - 1) && send_data == true)
-                {
-                    byte[] data = SerialPortDataCmdUtil.getLastDataPage(dataPages, xor_byte, endData);
-                    serialManager.DiscardInBuffer();
-                    serialManager.SendData(data, 0, 1029);
-                    JMDLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(tx_data), "TX:");
-                    Thread.Sleep(100);
-                    this.Dispatcher.Invoke(new Action(delegate()
-                    {
-                        updateProgressBar.Value = ((Int32)package_num);
-                    }), null);
-                    currentPage = 0;
-                    send_data = false;
-                    Thread.Sleep(2000);
-                    updateTextbox(operation_tb, getDicString(Name.updateSuccese));
-                    PluginInstance.SetMSG(MSGType.MsgType_SuccessBox, langString.promptForAction.updateSucceed);
-                    PluginInstance.SetMSG(MSGType.MsgType_LockHost, LockHostType.LockHostType_UnLock);
-                    this.Dispatcher.Invoke(new Action(delegate()
-                    {
-                        updateProgressBar.Value = updateProgressBar.Maximum;
-                    }), null);
-                    send_data = false;
-                    return;
-                }
-                else if (send_data == false && currentPage >= 1)
-                {
-                    updateTextbox(operation_tb, getDicString(Name.updateFail));
-                    PluginInstance.SetMSG(MSGType.MsgType_SuccessBox, langString.promptForAction.pleaseRestartDev);
-                    isStart = true;
-                    send_begin = false;
-                    send_data = false;
-                    uploadErrorLog();
-                    return;
-
-                }
-                Thread.Sleep(150);
-            }
-        }
-
-
         private void getCydeVoVersionCode()
         {
             try
@@ -1678,8 +1604,8 @@ namespace CydeVo
                     devVersionNum = devData[15].ToString("X") + devData[16].ToString("X") + devData[17].ToString("X") + devData[18].ToString("X");
                     if (devData[15] < 6)
                     {
-                        updateTextbox(operation_tb, getDicString(Name.noSupportVerSion));
-                        PluginInstance.SetMSG(MSGType.MsgType_SuccessBox, langString.promptForAction.versionLowed);
+                        updateTextbox(operation_tb, getDicString("noSupportVerSion"));
+                        PluginInstance.SetMSG(MSGType.ShowMessageDialog, langString.promptForAction.versionLowed);
                         return;
                     }
                     t = new Thread(downloadFile);
@@ -1688,7 +1614,7 @@ namespace CydeVo
             }
             catch (Exception e)
             {
-                JMDLog.WriteLog("取设备版本码程序异常" + e);
+                ZALDANOLog.WriteLog("取设备版本码程序异常" + e);
             }
         }
 
@@ -1701,93 +1627,6 @@ namespace CydeVo
         {
 
         }
-
-        /// <summary>
-        /// 检测文件类型，不同的文件类型，进入不同的升级类型
-        /// 
-        /// 检测是否是Cydevo文件类型，如果是对应数据类型，计算偏移地址，将应该发送给设备的描述性数据发送给设备
-        /// 
-        /// 在第一次发送的数据中ok,后开始发送真正的数据
-        /// </summary>
-        /// <param name="data"></param>
-        private void checkFileType(byte[] data)
-        {
-            string temp = Encoding.ASCII.GetString(data);
-            if (temp.Length >= 512)
-            {
-                temp = temp.Substring(512, 2);
-                if (temp == "FD" || temp == "FE" || temp == "F9" || temp == "FA" || temp == "FB" || temp == "FC");
-                else
-                {
-
-                    byte[] b = new byte[4];
-                    b[0] = data[131932];
-                    b[1] = data[131933];
-                    b[2] = data[131934];
-                    b[3] = data[131935];
-                    fileLength = (Convert.ToInt32(data.Length - 16));   //实际大小
-                    Filename = Encoding.ASCII.GetBytes("App(new).hex");
-                    dataPages = (uint)((data.Length - 16) / 1024);
-                    if ((data.Length - 16) % 1024 != 0)
-                    {
-                        dataPages++;
-                    }
-
-
-                    serialManager.SendData(b, 0, 4);    //发送重启指令和偏移地址
-
-                    Thread.Sleep(500);
-                    JMDLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(tx_data), "TX:");
-                    byte[] tx_data2 = new byte[12];
-                    if (b[0] == 0xB6)
-                    {
-                        for (int i = 131920; i < tx_data2.Length; i++)  //偏移地址为：131933-13=131920， 第一个包为B6  设备类型之一
-                        {
-                            tx_data2[i - 131920] = data[i];
-                        }
-                    }
-                    else
-                    {
-                        tx_data2 = SerialPortDataCmdUtil.getRadData(12);    //随机数发送数据，用于计算加密密匙
-                                                                            //发送给用的第一个数据包
-                    }
-
-                    if (reBootDevData == (byte)UpdateType.UpdateType_PLUS)
-                    {
-                        xor_byte = SerialPortDataCmdUtil.getXorData(tx_data2);
-                    }
-                    else if (reBootDevData == (byte)UpdateType.UpdateType_COMMEN)
-                    {
-                        xor_byte = 0;               //不加密
-                        for (int i = 131920; i < tx_data2.Length; i++)  //偏移地址为：131933-13=131920， 第一个包为B6  设备类型之一
-                        {
-                            tx_data2[i - 131920] = data[i];
-                        }
-                    }
-
-
-                    endData = new Byte[dataPages * 1024];   //最后位不足1024的数据也会自动置0
-                    for (int i = 0; i < (131920); i++)
-                    {
-                        endData[i] = data[i];
-                    }
-                    for (int i = (131936); i < (data.Length); i++)  //131936-16=131920
-                    {
-                        endData[i - 16] = data[i];
-                    }
-                    //向设备发送基本信息
-                    serialManager.SendData(tx_data2, 0, 12);
-                    JMDLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(tx_data), "TX:");
-                    Thread.Sleep(2000);
-
-
-                }
-
-            }
-        }
-
-
-
 
         bool send_begin = true;
         bool send_data;
@@ -1835,7 +1674,7 @@ namespace CydeVo
         {
             try
             {
-                updateTextbox(operation_tb, getDicString(Name.cantGetDevVersion));
+                updateTextbox(operation_tb, getDicString("cantGetDevVersion"));
                 Dispatcher.Invoke(new Action(delegate()
                 {
                     starUpdate.IsEnabled = false;
@@ -1844,16 +1683,6 @@ namespace CydeVo
                 byte[] versionCmd = new byte[4] { 0xe7, 0x02, 0xee, 0xec };
                 for (int i = 0; i < 10; i++)
                 {
-                    if (i == 10)
-                    {
-                        Dispatcher.Invoke(new Action(delegate()
-                        {
-                            starUpdate.IsEnabled = true;
-                            operation_tb.Text = langString.promptForAction.checkDevIsOpen;
-                        }), null);
-
-                        break;
-                    }
                     if (null != devData && devData.Length == 20 && devData[0] == 231 && devData[1] == 18 && devData[2] == 238)
                     {
                         break;
@@ -1863,7 +1692,7 @@ namespace CydeVo
                     serialManager.SendData(versionCmd);
                     
                     mData.Clear();
-                    JMDLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(tx_data), "TX:");
+                    ZALDANOLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(versionCmd), "TX:");
                     Thread.Sleep(1000);
                     devData = mData.ToArray();
                 }
@@ -1878,10 +1707,19 @@ namespace CydeVo
                     t.Start();
                     mData.Clear();
                 }
+                else
+                {
+                    //10次都没有收到设备的版本信息
+                    Dispatcher.Invoke(new Action(delegate()
+                    {
+                        starUpdate.IsEnabled = true;
+                        operation_tb.Text = langString.promptForAction.checkDevIsOpen;
+                    }), null);
+                }
             }
             catch (Exception e)
             {
-                JMDLog.WriteLog(e);
+                ZALDANOLog.WriteLog(e);
             }
 
 
@@ -1913,11 +1751,11 @@ namespace CydeVo
                 entity.devVersion = devVersionNum;
                 entity.result = result;
                 string json = "";
-                jnm.httpPostFor48(updateResultUrl, JMDJsonManager.SwitchToJSON(entity), out json);
+                jnm.httpPostFor48(updateResultUrl, ZALDANOJsonManager.SwitchToJSON(entity), out json);
             }
             catch (Exception e)
             {
-                JMDLog.WriteLog(e);
+                ZALDANOLog.WriteLog(e);
             }
         }
 
@@ -1930,8 +1768,8 @@ namespace CydeVo
         {
             if (isForceFileUpdate)
             {
-                updateTextbox(operation_tb, getDicString(Name.updateFail));
-                PluginInstance.SetMSG(MSGType.MsgType_SuccessBox, langString.promptForAction.pleaseRestartDev);
+                updateTextbox(operation_tb, getDicString("updateFail"));
+                PluginInstance.SetMSG(MSGType.ShowMessageDialog, langString.promptForAction.pleaseRestartDev);
                 isStart = true;
                 send_begin = false;
                 send_data = false;
@@ -1944,16 +1782,5 @@ namespace CydeVo
             isUnloaded = true;
 
         }
-    }
-
-    public class DevUpdateInfo
-    {
-        public string dev;
-        public int version;
-        public int vool;
-        public string filePath;
-        public string filePathForce;
-        public int resultnum;
-        public DevUpdateInfo() { }
     }
 }

@@ -8,7 +8,10 @@ using System.Windows.Controls;
 using NorreLor;
 using DraleRix;
 using IxleMex;
-using ZALDANOPlugin;
+using BRAMENO;
+using static BRAMENO.ZALDANOPlugin;
+using CydeVo;
+using LangString = CydeVo.LangString;
 using Log;
 using PriraVik;
 using DataType;
@@ -37,10 +40,10 @@ namespace NorviRio
             SEND_CHECK_CMD,
             SNED_VERSION_CMD,
         };
-        private static String updateResultUrl = Config.host48 + "/devUpdaResult";
+        private static String updateResultUrl = MyStrings.apiUrl_v2 + "/devUpdaResult";
         int updateResult = 0;      //提交升级结果的参数
 
-        private static String notifyUrl = Config.host48 + "/getPCNotifyList/";
+        private static String notifyUrl = MyStrings.apiUrl_v2 + "/getPCNotifyList/";
         Thread t;
         private SerialManage serialManager;     //消息传输管理
         private ActionType actionType;          //当前命令类型
@@ -84,10 +87,10 @@ namespace NorviRio
             currentDicKey = "";
             InitializeComponent();
             serialManager = SerialManage.GetSerialManageInstance(MySerialPort_DataReceived);// 获得 SerialManage 实例
-            serialManager.currentFunctionModule = SerialManage.CurrentFunctionModule.moduleUpdata;
+            serialManager.currentFunctionModule = SerialManage.CurrentFunctionModule.NorviRioModule;
 
 
-            PluginInstance.SetMSG(MSGType.DisableChild, "9800");
+            PluginInstance.SetMSG(MSGType.NorviRioModule, "9800");
         }
 
         LangString langString;
@@ -122,10 +125,10 @@ namespace NorviRio
             Dictionary<String, String> pDic = new Dictionary<String, String>();
             pDic.Add("sysType", "1");
             NorreLorManager.UpdateStatus retNotifyResult = nm.httpPostFor48(notifyUrl + "POST/" + langString.getLangType(),
-                ZALDANOJsonManager.SwitchToJSON(pDic), ref retContent);
-            if (retNotifyResult == NorreLorManager.UpdateStatus.HTTP_OK)
+                ZALDANOJsonManager.SwitchToJSON(pDic), out retContent);
+            if (retNotifyResult == NorreLorManager.UpdateStatus.Net_OK)
             {
-                NotityInfoEntity entity = (NotityInfoEntity)ZALDANOJsonManager.ParseJSON<NotityInfoEntity>(retContent);
+                PELTEFEN.JMNotityEntity entity = (PELTEFEN.JMNotityEntity)ZALDANOJsonManager.ParseJSON<PELTEFEN.JMNotityEntity>(retContent);
                 this.Dispatcher.Invoke(new Action(() =>
                 {
                     updateMessage_h_tb_.Text = entity.contentData != null ? entity.contentData.PCNotice : "";
@@ -184,7 +187,7 @@ namespace NorviRio
                                 case 4:
                                     Continue = true;
                                     updatafailflag = true;
-                                    ZALDANOPlugin.PluginInstance.SetMSG(MSGType.promptForAction, langString.promptForAction.updateError);
+                                    ZALDANOPlugin.PluginInstance.SetMSG(MSGType.ShowMessageDialog, langString.promptForAction.updateError);
                                     updateHintStr("updateError");
                                     updateResult = 3;
                                     new Thread(new ThreadStart(sendUpdateResult)).Start();
@@ -292,7 +295,7 @@ namespace NorviRio
                             {
                                 Continue = true;
                                 updatafailflag = true;
-                                ZALDANOPlugin.PluginInstance.SetMSG(MSGType.promptForAction, langString.promptForAction.updateError);
+                                ZALDANOPlugin.PluginInstance.SetMSG(MSGType.ShowMessageDialog, langString.promptForAction.updateError);
                                 updateHintStr("updateError");
                                 updateResult = 3;
                                 new Thread(new ThreadStart(sendUpdateResult)).Start();
@@ -370,7 +373,7 @@ namespace NorviRio
         private void starUpdate_h_Click(object sender, RoutedEventArgs e)
         {
             System.Threading.Thread.Sleep(400);
-            if (helperEntity != null && helperEntity.filePath != "")
+            if (helperEntity != null && !string.IsNullOrEmpty(helperEntity.filePath))
             {
                 t = new Thread(this.dataFromFile);
                 t.Start();
@@ -416,7 +419,7 @@ namespace NorviRio
                 updateHintStr("updatedd");
                 this.Dispatcher.Invoke(new Action(() => starUpdate_h.IsEnabled = false));
                 //设置当前锁定状态
-                PluginInstance.SetMSG(MSGType.LockMenu, LockHostType.LockProgressBar);
+                PluginInstance.SetMSG(MSGType.LockHost, LockHostType.Lock);
                 for (fornum = 1; fornum <= package_num; fornum++)
                 {
                     Continue = false;
@@ -509,8 +512,8 @@ namespace NorviRio
                     serialManager.SendData(SentData, 0, 260);
 
                     //设置当前锁定状态
-                    PluginInstance.SetMSG(MSGType.LockMenu, LockHostType.UnLock);
-                    PluginInstance.SetMSG(MSGType.promptForAction, langString.promptForAction.updateSucceed);
+                    PluginInstance.SetMSG(MSGType.LockHost, LockHostType.Unlock);
+                    PluginInstance.SetMSG(MSGType.ShowMessageDialog, langString.promptForAction.updateSucceed);
                     updateHintStr("updateSucceed");
                     updateResult = 4;
                     new Thread(new ThreadStart(sendUpdateResult)).Start();
@@ -562,8 +565,8 @@ namespace NorviRio
             updateHintStr("updating");
             int tempLength = 0;
 
-            if (nm.httpDownload(Config.host48 + "/devUpdateFile", ZALDANOJsonManager.SwitchToJSON(helperEntity),
-                ref content2, ref tempLength) == NorreLorManager.UpdateStatus.HTTP_OK)
+            if (nm.httpDownload(MyStrings.apiUrl_v2 + "/devUpdateFile", ZALDANOJsonManager.SwitchToJSON(helperEntity),
+                out content2, out tempLength) == NorreLorManager.UpdateStatus.Net_OK)
             {
                 updateHintStr("updateOK");
                 hex_byte = content2;
@@ -603,7 +606,7 @@ namespace NorviRio
                         updateProgressBar_h_lb.Value = progressValue;
                         label1_h_lb.Content = Convert.ToDouble(progressValue).ToString("0.0") + "%" ?? "";
                         
-                        ZALDANOPlugin.PluginInstance.SetMSG(MSGType.DevUpdateProgress, progressValue / 100);
+                        ZALDANOPlugin.PluginInstance.SetMSG(MSGType.TaskBarValue, progressValue / 100);
                     }));
             }
             catch (Exception ex)
@@ -621,9 +624,9 @@ namespace NorviRio
             try
             {
                 getNotify();
-                DraleRix.NorreLorManager.UpdateStatus retEntryResult = nm.httpPost(Config.host48 + "/devUpdate/POST/" + langString.getLangType() + "/", "", ref content);
+                DraleRix.NorreLorManager.UpdateStatus retEntryResult = nm.httpPost(MyStrings.apiUrl_v2 + "/devUpdate/POST/" + langString.getLangType() + "/", "", out content);
                 helperEntity = (DevUpdateInfo)ZALDANOJsonManager.ParseJSON<DevUpdateInfo>(content);
-                if (retEntryResult == NorreLorManager.UpdateStatus.HTTP_OK)
+                if (retEntryResult == NorreLorManager.UpdateStatus.Net_OK)
                 { //update
                     if (helperEntity.status == 1)
                     {
@@ -744,7 +747,7 @@ namespace NorviRio
 
 
                 String retContent = "";
-                nm.httpPostFor48(updateResultUrl, ZALDANOJsonManager.SwitchToJSON(updateResultEntity), ref retContent);
+                nm.httpPostFor48(updateResultUrl, ZALDANOJsonManager.SwitchToJSON(updateResultEntity), out retContent);
 
                 updateResult = 0;//获取设备信息后将值归零
             }
@@ -781,7 +784,7 @@ namespace NorviRio
                 }));
 
                 //设置当前锁定状态
-                PluginInstance.SetMSG(MSGType.LockMenu, LockHostType.UnLock);
+                PluginInstance.SetMSG(MSGType.LockHost, LockHostType.Unlock);
             }
             catch (Exception ex)
             {
