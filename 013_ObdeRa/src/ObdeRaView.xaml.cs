@@ -1,4 +1,6 @@
+using DraleRix;
 using ObdeRa;
+using PriraVik;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -177,8 +179,8 @@ namespace ObdeRa
             try
             {
                 string inputStr = "";
-                int code = jnm.httpPostFor48(UpdateUrl + "Update/updateInfo?LangType=" + langString.getLangType(), "", out inputStr);
-                if (code == 1)
+                NorreLorManager.UpdateStatus code = jnm.httpPostFor48(UpdateUrl + "Update/updateInfo?LangType=" + langString.getLangType(), "", out inputStr);
+                if (code == NorreLorManager.UpdateStatus.Net_OK)
                 {
                     updateEntity = (UpdateEntity)ZALDANOJsonManager.ParseJSON(inputStr, updateEntity);
                     if (updateEntity.status == 1)
@@ -322,7 +324,13 @@ namespace ObdeRa
 
         private void client_DownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
         {
-            if (e.UserState != null)
+            if (e.Error != null)
+            {
+                WriteLog(e.Error);
+                UpdateTextBoxt(langString.promptForAction.fileInfoLose);
+                toStartMain();
+            }
+            else
             {
                 this.Dispatcher.Invoke(new Action(() =>
                 {
@@ -371,9 +379,10 @@ namespace ObdeRa
                 operation_tb.Text = langString.promptForAction.ConfigurationFile;
             }));
             Thread.Sleep(1500);
-            if (File.Exists(fileName))
+            string zipPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, fileName);
+            if (File.Exists(zipPath))
             {
-                UnZip(fileName, AppDomain.CurrentDomain.BaseDirectory, "");
+                UnZip(zipPath, AppDomain.CurrentDomain.BaseDirectory, "");
             }
         }
 
