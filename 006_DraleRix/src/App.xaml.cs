@@ -1,5 +1,4 @@
 using PriraVik;
-using ZALDANOJsonReflect;
 using NorreLor;
 using Log;
 using MahApps.Metro.Controls;
@@ -26,7 +25,7 @@ namespace DraleRix
         private static string UpdateUrl = "http://update.example:7777/ZALDANO_CloundService/ZALDANO_Server/Client_WPF_Upgrade_YOUR_UPDATE_KEY/";
         UpdateEntity updateEntity = new UpdateEntity();
         string mainPath = @"JMDatabase.exe";
-        string MainFileName = @"JMDatabase.exe";
+        string MainFileName = @"DraleRix.exe";
         string updateFileName = "";
 
         Mutex mutex;
@@ -53,7 +52,7 @@ namespace DraleRix
                 lang = "EN";
             }
 
-            if (mNetWorkManager.httpPostFor48(UpdateUrl + "GetCilentWPFVersion=" + lang, param, ref mJSONObject) == NorreLorManager.UpdateStatus.UPDATE)
+            if (mNetWorkManager.httpPostFor48(UpdateUrl + "GetCilentWPFVersion=" + lang, param, out mJSONObject) == NorreLorManager.UpdateStatus.Net_OK)
             {
                 updateEntity = ZALDANOJsonManager.ParseJSON<UpdateEntity>(mJSONObject);
                 if (updateEntity != null)
@@ -263,7 +262,7 @@ namespace DraleRix
             bool ret;
                mutex = new System.Threading.Mutex(true, "DraleRix.exe", out ret);
             if(!ret){
-                foreach (Process thisproc in Process.GetProcessesByName("DraleRix.exe"))
+                foreach (Process thisproc in Process.GetProcessesByName("DraleRix"))
                 {
                     SetForegroundWindow(thisproc.MainWindowHandle);
                     ShowWindow(thisproc.MainWindowHandle, 1);

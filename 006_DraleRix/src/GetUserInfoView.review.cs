@@ -92,7 +92,7 @@ namespace DraleRix
 
         /// <summary>
         /// Only the response body "1" counts as success; any other body is an upload error, and a
-        /// non-Finish status is a network error.
+        /// non-Net_OK status is a network error.
         /// </summary>
         private void uploadUserInfo() {
             try
@@ -101,8 +101,8 @@ namespace DraleRix
                 NorreLorManager norreLorManager = new NorreLorManager() ;
                 // The language type is appended to the URL, so the server reply depends on the
                 // current language.
-                NorreLorManager.UpdateStatus mResult = norreLorManager.httpPost(Constant.URL_UDATE_USERINFO + langString.getLangType(), ZALDANOJsonManager.SwitchToJSON(userInfo), ref jsonStr);
-                if (mResult == NorreLorManager.UpdateStatus.Finish)
+                NorreLorManager.UpdateStatus mResult = norreLorManager.httpPost(Constant.URL_UDATE_USERINFO + langString.getLangType(), ZALDANOJsonManager.SwitchToJSON(userInfo), out jsonStr);
+                if (mResult == NorreLorManager.UpdateStatus.Net_OK)
                 {
                     if (jsonStr.Equals("1"))
                     {

@@ -1,5 +1,4 @@
 using PriraVik;
-using ZALDANOJsonReflect;
 using NorreLor;
 using Log;
 using System;

@@ -64,6 +64,12 @@ namespace DraleRix
         private Task<MessageDialogResult> dialogResult;//中立跳转按钮对话框
         private bool isOpenComAllTheTime = true;//是否打开所有的串口
         private string filePath = "";//文件地址
+        //语言列表的成员名 对应 getLangType 的语言代码
+        private static Dictionary<string, string> LangCodes = new Dictionary<string, string>()
+        {
+            { "ChineseText", "zh-CN" }, { "EnglishText", "en-US" }, { "RussianText", "ru-RU" },
+            { "ThaiText", "th-TH" }, { "turkey", "tr-TR" }, { "IdaText", "id-ID" }
+        };
 
         /**
 	     * 构造方法
@@ -239,7 +245,7 @@ namespace DraleRix
 		{
 			// Repeats the frame check because this runs on its own thread and devData can be
 			// replaced or nulled by getVersionForCydevo meanwhile.
-			if (devData.Length == 20 && devData[0] == 0Xe7 && devData[1] == 0x12 && devData[2] == 0xEE)
+			if (devData != null && devData.Length == 20 && devData[0] == 0Xe7 && devData[1] == 0x12 && devData[2] == 0xEE)
 			{
 				devType = 1;
 				//转换为handy的版本为 32  33  34  的形式
@@ -249,11 +255,11 @@ namespace DraleRix
 					LB_DEV_INFO.Visibility = Visibility.Visible;
 					LB_DEV_INFO.Content = langString.cydeVo + cydevoVersion;
 				}));
-				// The server thread starts before devNumberCode is computed on the next line, so
-				// getDevInfoFormServer may read the previous or empty serial number.
+				// devNumberCode is computed before the server thread starts, so
+				// getDevInfoFormServer reads this device's serial number.
+				devNumberCode = GetDevNumberCode.checkCode(devData);
 				theMessage = new Thread(comparisonDevForServer);
 				theMessage.Start();
-				devNumberCode = GetDevNumberCode.checkCode(devData);
 			}            
 		}
 
@@ -273,12 +279,12 @@ namespace DraleRix
 				// The whole 20-byte reply is sent hex-encoded and AES-encrypted as the "data"
 				// field.
 				map.Add("data", AESUtil.AesEncrypt(DataConversionUtils.byteToHexStr(devData), "YOUR_AES_KEY"));
-				NorreLorManager.UpdateStatus updateStatus = jnm.httpPostFor48(getBasicUrl, ZALDANOJsonManager.SwitchToJSON(map), ref result);
+				NorreLorManager.UpdateStatus updateStatus = jnm.httpPostFor48(getBasicUrl, ZALDANOJsonManager.SwitchToJSON(map), out result);
 				switch (updateStatus)
 				{
-					case NorreLorManager.UpdateStatus.SUCCESS:
-						JMZC.RegisterEntity json = new JMZC.RegisterEntity();
-						json = (JMZC.RegisterEntity)(ZALDANOJsonManager.ParseJSON<JMZC.RegisterEntity>(result));
+					case NorreLorManager.UpdateStatus.Net_OK:
+						PELTEFEN.Decode48InfoEntity json = new PELTEFEN.Decode48InfoEntity();
+						json = (PELTEFEN.Decode48InfoEntity)(ZALDANOJsonManager.ParseJSON<PELTEFEN.Decode48InfoEntity>(result));
 						// Icons change only when status is 1; codes other than 8481 leave the
 						// icons as they are, and any exception is swallowed so the UI is
 						// untouched.
@@ -353,8 +359,8 @@ namespace DraleRix
 			string responseString = "";
 			// Version is sent as the three bytes concatenated without separators, so 1.23.4 and
 			// 12.3.4 both become "1234".
-			NorreLorManager.UpdateStatus updateStatus = jnm.httpPost(BasePatch.BasePatch.basedataUrlHead + "update_version_cydevo&type=" + devType + "&version=" + devData[15] + "" + devData[16] + "" + devData[17], "", ref responseString);
-			if (updateStatus != NorreLorManager.UpdateStatus.SUCCESS) return;
+			NorreLorManager.UpdateStatus updateStatus = jnm.httpPost(BasePatch.BasePatch.basedataUrlHead + "update_version_cydevo&type=" + devType + "&version=" + devData[15] + "" + devData[16] + "" + devData[17], "", out responseString);
+			if (updateStatus != NorreLorManager.UpdateStatus.Net_OK) return;
 			// The reply is colon separated: field 0 is the status code and field 1 the new version
 			// text; status "1" with no colon makes vS[1] throw, which comparisonDevForServer
 			// swallows.
@@ -364,11 +370,16 @@ namespace DraleRix
 			isShowUpdateDialog = false;//表示不是同一个配合器重复插拔，设置弹窗只能是该配合器上弹一次
 			if (vS.Length >= 1 && vS[0] == "1")
 			{
+				//有新版本时显示更新提示，点击打开升级插件
+				Dispatcher.Invoke(new Action(() =>
+				{
+					LB_update.Visibility = Visibility.Visible;
+				}));
                 // Suppressed while the last plugin message was a check-update, so this dialog does
                 // not compete with that plugin.
-                if (msgType == MSGType.MSG_TYPE_CHECKUPDATE)
+                if (msgType == MSGType.CydeVoModule)
                     return;
-                BranoVik.MessageDialogManager.Instance.ShowDialogMore(langString.handyNewVersion.Replace("XXX", vS[1]), langString.goUpdate, langString.waitTime, MSGType.MSG_TYPE_DIALOGRESULT_NORMALUPDATE);
+                BranoVik.MessageDialogManager.Instance.ShowDialogMore(langString.handyNewVersion.Replace("XXX", vS[1]), langString.goUpdate, langString.waitTime, MSGType.ShowMSGDevUpdate);
 			}
 			else if (vS.Length >= 1 && vS[0] == "2")
 			{
@@ -396,14 +407,14 @@ namespace DraleRix
 		private void getDevInfoFormServer()
 		{
 			string responseString = "";
-			NorreLorManager.UpdateStatus updateStatus = jnm.httpPost(BasePatch.BasePatch.basedataUrlHead + "handy_model_audit&sn=" + devNumberCode, "", ref responseString);
-			if (updateStatus == NorreLorManager.UpdateStatus.SUCCESS)
+			NorreLorManager.UpdateStatus updateStatus = jnm.httpPost(BasePatch.BasePatch.basedataUrlHead + "handy_model_audit&sn=" + devNumberCode, "", out responseString);
+			if (updateStatus == NorreLorManager.UpdateStatus.Net_OK)
 			{
 				// A reply of exactly "1" opens the user info window for this serial number; any
 				// other reply does nothing.
 				if (responseString != null && responseString.Equals("1"))
 				{                    
-				    if (msgType == MSGType.MSG_TYPE_CHECKUPDATE)
+				    if (msgType == MSGType.CydeVoModule)
 				        return;
 				    Dispatcher.Invoke(new Action(() =>
 				    {
@@ -461,10 +472,8 @@ namespace DraleRix
 							//自动选中该通信串口
 							Dispatcher.Invoke(new Action(() =>
 							{
-								// Index i counts all hardware entries, not combo items, so it
-								// matches the combo only when the serial device is the first
-								// entry.
-								CB_Serial.SelectedIndex = i;
+								// Selects the combo item just added for this port.
+								CB_Serial.SelectedIndex = CB_Serial.Items.IndexOf(curentSerlialName);
 								//显示通信串口
 								CB_Serial.Text = curentSerlialName;
 								TB_DevStatus.Content = langString.DevConnetOk;
@@ -593,7 +602,7 @@ namespace DraleRix
                         mSerialManage.Close();
                     }));
                     //更新Plugin的设备信息状态
-                    UpdateDevInfo("", "", "",ZALDANOConnetType.JMDCONNET);
+                    UpdateDevInfo("", "", "",ZALDANOConnetType.OffConnetDev);
                     IsLockPlugin = false;
                     getAllserialName();
                 }
@@ -744,10 +753,10 @@ namespace DraleRix
 			{
 				switch (type)
 				{
-					case LockHostType.LOCK:
+					case LockHostType.Lock:
                         IsLockPlugin = true;
 						break;
-					case LockHostType.UNLOCK:
+					case LockHostType.Unlock:
                         IsLockPlugin = false;
 						break;
 				}
@@ -771,14 +780,14 @@ namespace DraleRix
 			{
 				switch (type)
 				{
-					case MSGType.MSG_TYPE_LOCK:
+					case MSGType.LockHost:
 						LockPluginButton((LockHostType)msg);
 						break;
 
-					case MSGType.MSG_TYPE_TESTDIALOG:
+					case MSGType.ShowMessageDialog:
 						ShowDialogMessage(msg);
 						break;
-					case MSGType.MSG_TYPE_PROGRESS:
+					case MSGType.TaskBarValue:
 						Dispatcher.Invoke(new Action(() =>
 						{
 						    // The message must carry a boxed double, otherwise the cast throws and
@@ -787,7 +796,7 @@ namespace DraleRix
 						}));
 						break;
 						//该项为最新一次被选中的类型
-					case MSGType.MSG_TYPE_CHECKUPDATE:
+					case MSGType.CydeVoModule:
 						// These types only record the latest plugin message; the check-update
 						// value makes the update dialog and user info window stay hidden.
 						msgType = type;
@@ -795,7 +804,7 @@ namespace DraleRix
 					case MSGType.MSG_TYPE_GPSSJUPDATE:
 						msgType = type;
 						break;
-					case MSGType.MSG_TYPE_OTHER:
+					case MSGType.OterModule:
 						msgType = type;
 						break;
 					case MSGType.MSG_TYPE_GJSJUPDATE:
@@ -804,13 +813,13 @@ namespace DraleRix
 					case MSGType.MSG_TYPE_OPENGPSONLINE:
 						msgType = type;
 						break;
-					case MSGType.MSG_TYPE_UPDATE:
+					case MSGType.NorviRioModule:
 						msgType = type;
 						break;
 					case MSGType.MSG_TYPE_OPENGJSJ:
 						msgType = type;
 						break;
-					case MSGType.MSG_TYPE_REGISTERDIALOG:
+					case MSGType.ShowMSGLockMessage:
 						LockMessage();
 						break;
 					case MSGType.MSG_TYPE_MC2250CARDID:
@@ -819,18 +828,22 @@ namespace DraleRix
                             jmDevId = (string)msg;
                         }
 						break;
-					case MSGType.MSG_TYPE_DIALOGRESULT_OPENFILE:
+					case MSGType.打印日志:
+						//插件发来的日志文字写入日志文件
+						ZALDANOLog.WriteLog((string)msg);
+						break;
+					case MSGType.ShowMSGToRegister48:
 					{
                         MessageDialogManager.Instance.ShowDialogMore((string)msg, langString.toOpen, langString.waitTime, type);
 					}
 						break;
-					case MSGType.MSG_TYPE_NORMALUPDATE:
+					case MSGType.ShowMSGVersion:
 						{
 							isShowUpdateDialog = true;
 							new Thread(getVersionForCydevo).Start();
 						}
 						break;
-					case MSGType.MSG_TYPE_GETPATH:
+					case MSGType.ShowMSGOpenFile:
 						{
 							if (msg != null)
 							{
@@ -839,7 +852,7 @@ namespace DraleRix
 								// without '-' throws and is logged.
 								string[] s = ((string)msg).Split('-');
                                 filePath = s[1] != null ? s[1] : "";
-                                BranoVik.MessageDialogManager.Instance.ShowDialogMore(s[0], langString.openFile, langString.Iknown, MSGType.MSG_TYPE_GETPATH);
+                                BranoVik.MessageDialogManager.Instance.ShowDialogMore(s[0], langString.openFile, langString.Iknown, MSGType.ShowMSGOpenFile);
 							}
 						}
 						break;
@@ -863,16 +876,16 @@ namespace DraleRix
             if(result == MessageDialogResult.Affirmative)
             {
 				// Only the Affirmative button acts; the type says which dialog it came from.
-				if (type != MSGType.MSG_TYPE_GPSSJUPDATE && type != MSGType.MSG_TYPE_OTHER)
+				if (type != MSGType.MSG_TYPE_GPSSJUPDATE && type != MSGType.OterModule)
 				{
-					if (type == MSGType.MSG_TYPE_DIALOGRESULT_CLOSE)
+					if (type == MSGType.ShowMSGCloseWindow)
 					{
 						Dispatcher.Invoke(new Action(() =>
 						{
 							Close();
 						}));
 					}
-					else if (type == MSGType.MSG_TYPE_DIALOGRESULT_NORMALUPDATE)
+					else if (type == MSGType.ShowMSGDevUpdate)
 					{
 						Dispatcher.Invoke(new Action(() =>
 						{
@@ -881,11 +894,11 @@ namespace DraleRix
 						    LB_update_MouseDown(null, null);
 						}));
 					}
-					else if (type == MSGType.MSG_TYPE_DIALOGRESULT_OPENFILE)
+					else if (type == MSGType.ShowMSGToRegister48)
 					{
                         RegisterDialogResult();
 					}
-					else if (type == MSGType.MSG_TYPE_GETPATH)
+					else if (type == MSGType.ShowMSGOpenFile)
 					{
                         OpenFile(filePath);
 					}
@@ -933,7 +946,7 @@ namespace DraleRix
 					return false;
 				}
 				jmc.ShowModule(PluginData, MainContent,
-					   ShowType.ShowModules, mCurrentLang, mDevInfo);
+					   ShowType.Normal, mCurrentLang, mDevInfo);
 				UpdatePluginButtonSelectState(sender);
                 // Pushes device info only after a full 20-byte reply and a serial number have been
                 // read.
@@ -995,9 +1008,14 @@ namespace DraleRix
 				}
 				// The combo and list share order, so the index of the saved language type selects
 				// both the combo item and mCurrentLang.
+				// The list holds member names (ChineseText, ...) and getLangType codes (zh-CN, ...), so
+				// they are compared through GetLangCode; a code missing from the list falls back to
+				// English, as LangStringBase.Init does.
+				string curLang = langString.getLangType();
+				if (!list.Exists(n => GetLangCode(n) == curLang)) curLang = "en-US";
 				for (int i = 0; i < list.Count; i++)
 				{
-					if (list[i] == langString.getLangType())
+					if (GetLangCode(list[i]) == curLang)
 					{
 						CB_Lang.SelectedIndex = i;
 						mCurrentLang = RegionLangList[i];
@@ -1012,6 +1030,19 @@ namespace DraleRix
                 mCurrentLang = RegionLangList[0];
 			}
 			UpdateTilte();
+		}
+
+		/**
+	     * 方法说明----GetLangCode
+	     * <p>语言列表的成员名转为 getLangType 的语言代码，没有对应代码的原样返回
+	     * <p><p/>
+	     * @return
+	     * @throws
+	     */
+		private static string GetLangCode(string name)
+		{
+			string code;
+			return LangCodes.TryGetValue(name, out code) ? code : name;
 		}
 
 		/**
@@ -1056,16 +1087,16 @@ namespace DraleRix
 			{
 				switch (status)
 				{
-					case DevStatusType.STATUS_CONNECTED:
+					case DevStatusType.OpenSuccess:
 						this.Invoke(() => { TB_DevStatus.Content = langString.DevConnetOk; comConnetState = true; });
-						UpdateDevInfo("", "", "",ZALDANOConnetType.JMDALREADYCONNET);
+						UpdateDevInfo("", "", "",ZALDANOConnetType.ConnetDev);
 						break;
-					case DevStatusType.STATUS_DISCONNECTED:
+					case DevStatusType.CloseSuccess:
 						this.Invoke(() => { TB_DevStatus.Content = langString.DevConnetNo; });
 						comConnetState = false;
 						getSerilNames();
 						break;
-					case DevStatusType.STATUS_PORTDISABLE:
+					case DevStatusType.OpenFail:
 						this.Invoke(() =>
 						{
 							TB_DevStatus.Content = curentSerlialName + " " + langString.cannotOpenComText;
@@ -1130,7 +1161,7 @@ namespace DraleRix
 
 		private void BTN_Close_Click(object sender, RoutedEventArgs e)
 		{
-            BranoVik.MessageDialogManager.Instance.ShowDialogMore(langString.CloseMessage, langString.BtnTileYes, langString.BtnTitleCancel, MSGType.MSG_TYPE_DIALOGRESULT_CLOSE);
+            BranoVik.MessageDialogManager.Instance.ShowDialogMore(langString.CloseMessage, langString.BtnTileYes, langString.BtnTitleCancel, MSGType.ShowMSGCloseWindow);
 		}
 
 		/**
@@ -1234,8 +1265,8 @@ namespace DraleRix
                 }
                 int index = CB_Lang.SelectedIndex;
 				// The selected index picks the language type from list, which is filled in the
-				// same order as the combo items.
-				langString.setLangType(list[index]);
+				// same order as the combo items; its code is what getLangType reads back.
+				langString.setLangType(GetLangCode(list[index]));
 				InitMyLang();
 				UpdateTilte();
 				// mCurrentLang is matched by display name from the newly added item.
@@ -1283,7 +1314,7 @@ namespace DraleRix
 				// This local shadows the field; it is stored in the field below with the chosen
 				// port name as its only parameter.
 				DevInfo mDevInfo = new DevInfo();
-				mDevInfo.devType = DevType.DEV_BAOBEI;
+				mDevInfo.devType = DevType.Serial;
 				mDevInfo.devParam = new object[1];
 				if (e.AddedItems.Count > 0)
 				{
@@ -1339,7 +1370,7 @@ namespace DraleRix
 			try
 			{
 				DevInfo devInfo = new DevInfo();
-				devInfo.devType = DevType.DEV_BAOBEI;
+				devInfo.devType = DevType.Serial;
 				devInfo.connetType = nType;
 				devInfo.devParam = new object[1];
 				devInfo.devCode = devCode;
@@ -1462,7 +1493,7 @@ namespace DraleRix
 		private void ShowDialogMessage(object msg)
 		{
 			// The message must be a string, otherwise the cast throws.
-			BranoVik.MessageDialogManager.Instance.ShowDialogSingle((string)msg, langString.Iknown, MSGType.MSG_TYPE_TESTDIALOG);
+			BranoVik.MessageDialogManager.Instance.ShowDialogSingle((string)msg, langString.Iknown, MSGType.ShowMessageDialog);
 		}
 	}
 }

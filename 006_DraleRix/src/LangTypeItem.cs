@@ -1,0 +1,9 @@
+namespace DraleRix
+{
+    /// <summary>
+    /// 语言类型
+    /// </summary>
+    public class LangTypeItem
+    {
+    }
+}
