@@ -83,8 +83,13 @@ namespace DataProcessing
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void setTitle(string str)
         {
-            // The template's "label" element is a Label, so this cast yields null.
-            TextBlock textBlock = this.BT_button.Template.FindName("label", this.BT_button) as TextBlock;
+            // Before the template is applied the label is not found; Loaded then shows titlt.
+            this.titlt = str;
+            Label label = this.BT_button.Template.FindName("label", this.BT_button) as Label;
+            if (label != null)
+            {
+                label.Content = str;
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
