@@ -12,34 +12,42 @@ using System.Windows;
 namespace CheckCode
 {
     [Serializable]
-    public class JMDPlugin:MarshalByRefObject
+    public class ZALDANOPlugin:MarshalByRefObject
     {
         private string PlugID = "ac344fa4-ef0e-40c5-9151-34c423c31b34";
-        public static JMDPlugin PluginInstance = null;
+        public static ZALDANOPlugin PluginInstance = null;
 
         private List<LangType> LangList;
         MSGDispatchType mMSGDispatchType;
         LangType mCurrentLang;
         DevInfo mDevInfo;
 
-        public JMDPlugin() 
+        public ZALDANOPlugin() 
         {
             LangList = new List<LangType>();            
 
-            DataType.LangTypeMoudules langTypeMoudules = new DataType.LangTypeMoudules();
-            DataType.LangTypeMoudules Exemple = (DataType.LangTypeMoudules)langTypeMoudules.InitLangType(langTypeMoudules);
-
-            var dirTitle = Exemple.getProperties<DataType.TitleName>(Exemple.modulesInfo.checkCodeMoudule.titleName);
-            var dirTooltip = Exemple.getProperties<DataType.TooltipStr>(Exemple.modulesInfo.checkCodeMoudule.tooltipStr);
-
-            foreach (string key in dirTitle.Keys)
+            // 宿主在同一个 try 中加载全部插件，语言文件缺失或不完整时不能抛出
+            try
             {
-                LangList.Add(new LangType(key, dirTitle[key], dirTooltip[key]));
+                DataType.LangTypeMoudules langTypeMoudules = new DataType.LangTypeMoudules();
+                DataType.LangTypeMoudules Exemple = (DataType.LangTypeMoudules)langTypeMoudules.InitLangType(langTypeMoudules);
+
+                var dirTitle = Exemple.getProperties<DataType.TitleName>(Exemple.modulesInfo.checkCodeMoudule.titleName);
+                var dirTooltip = Exemple.getProperties<DataType.TooltipStr>(Exemple.modulesInfo.checkCodeMoudule.tooltipStr);
+
+                foreach (string key in dirTitle.Keys)
+                {
+                    LangList.Add(new LangType(key, dirTitle[key], dirTooltip[key]));
+                }
+            }
+            catch (Exception ex)
+            {
+                Log.ZALDANOLog.WriteLog(ex);
             }
             PluginInstance = this;
         }
 
-        public void SetMSGDispather(String id, MSGDispatchType MSGDispatch)
+        public void SetMSGDispatcher(String id, MSGDispatchType MSGDispatch)
         {
             if (id != PlugID)
             {
@@ -48,7 +56,7 @@ namespace CheckCode
             mMSGDispatchType = MSGDispatch;
         }
 
-        public bool SetMSG(MSGType type, Object msg)
+        public bool SetMSG(MSGType type, Object msg = null)
         {
             try
             {
@@ -80,9 +88,9 @@ namespace CheckCode
             return null;
         }
 
-        public JMDPluginCheckData GetInfo()
+        public ZALDANOPluginCheckData GetInfo()
         {
-            JMDPluginCheckData info = new JMDPluginCheckData();
+            ZALDANOPluginCheckData info = new ZALDANOPluginCheckData();
             info.Features = Encoding.UTF8.GetBytes("JMD,kidsbox");
             info.NameList = LangList;
             info.Version = "1.0.0.0";
@@ -104,8 +112,8 @@ namespace CheckCode
 
                 Grid grid = ParentForm as Grid;
                 grid.Children.Clear();
-                UserLogin login = new UserLogin();
-                grid.Children.Add(login);
+                grid.Children.Add(MainFrom.Instance);
+                MainFrom.Instance.reSetContent();
             }
             catch (Exception ex)
             {
@@ -113,7 +121,7 @@ namespace CheckCode
 
         }
 
-        public void SetLang(String id, LangType lang)
+        public void SetLanguage(String id, LangType lang)
         {
             if (id != PlugID)
             {
@@ -122,7 +130,7 @@ namespace CheckCode
             mCurrentLang = lang;
         }
 
-        public void UpdateDevInfo(String id, DevInfo devInfo)
+        public void UpdateDeviceInfo(String id, DevInfo devInfo)
         {
             if (id != PlugID)
             {

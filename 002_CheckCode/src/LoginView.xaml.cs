@@ -38,8 +38,8 @@ namespace CheckCode
             InitializeComponent();
 
             sm = SerialManage.GetSerialManageInstance(MySerialPort_DataReceived);
-            sm.currentFunctionModule = SerialManage.CurrentFunctionModule.LOGIN_MODULE;
-			ZALDANOPlugin.PluginInstance.SetMSG(MSGType.MSG_LOGIN, "Login Module");
+            sm.currentFunctionModule = SerialManage.CurrentFunctionModule.CheckCodeModule;
+			ZALDANOPlugin.PluginInstance.SetMSG(MSGType.CheckCodeModule, "Login Module");
         }
 
 		private void checkDevState()
@@ -121,13 +121,13 @@ namespace CheckCode
 
             DraleRix.NorreLorManager.UpdateStatus state;
             string strRec = null;
-            state = nm.httpPost(MyStrings.loginURL, ZALDANOJsonManager.SwitchToJSON(user), ref strRec);
+            state = nm.httpPost(MyStrings.loginURL, ZALDANOJsonManager.SwitchToJSON(user), out strRec);
             user = new UserEntity();
             user = (UserEntity)ZALDANOJsonManager.ParseJSON<UserEntity>(strRec);
             
-			if (state == DraleRix.NorreLorManager.UpdateStatus.SUCCESS)
+			if (state == DraleRix.NorreLorManager.UpdateStatus.Net_OK)
 			{
-				if (user.userName != null && user.password != null)
+				if (user != null && user.userName != null && user.password != null)
 				{
 					if (user.isVerifier == 2)
 					{
@@ -164,24 +164,6 @@ namespace CheckCode
 				updateLable(hintLable, langString.netError);
 				MessageBox.Show(langString.netError);
 			}
-		}
-
-		private void loginAction()
-		{
-			byte[] loginStrRec = null;
-
-            this.Dispatcher.Invoke((Action)delegate ()
-            {
-                nm.loginClient(ref loginStrRec, WifiLockDetail.json_head_str + codeStr + WifiLockDetail.json_head_str2 + user_tb.Text + WifiLockDetail.json_head_str2 + pwd_tb.Password + WifiLockDetail.json_head_str2);
-            });
-			if (loginStrRec != null)
-			{
-				this.Dispatcher.Invoke((Action)delegate ()
-				{
-					mf.Content_grid.Children.Clear();
-				});
-			}
-			
 		}
 
 		public static double GetHexadecimalValue(string strColorValue)
@@ -275,8 +257,8 @@ namespace CheckCode
 
             DraleRix.NorreLorManager.UpdateStatus state;
             string strState = "";
-            state = nm.httpPost("http://203.0.113.10:8080/LockService/app/checkIsRegister?devId=" + mf.getDevStr(), "", ref strState);
-            if (state == DraleRix.NorreLorManager.UpdateStatus.SUCCESS)
+            state = nm.httpPost("http://203.0.113.10:8080/LockService/app/checkIsRegister?devId=" + mf.getDevStr(), "", out strState);
+            if (state == DraleRix.NorreLorManager.UpdateStatus.Net_OK)
             {
                 UserEntity user = new UserEntity();
                 user = (UserEntity)ZALDANOJsonManager.ParseJSON<UserEntity>(strState);

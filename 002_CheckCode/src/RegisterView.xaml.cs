@@ -84,14 +84,12 @@ namespace CheckCode
                 try
                 {
                     BitmapImage image = new System.Windows.Media.Imaging.BitmapImage();
-                    // The path is wrapped as a relative Uri and read through GetRemoteStream, so
-                    // the stream comes from the application's site of origin rather than from a
-                    // File API. Any error makes this method return null, which the caller treats
-                    // as "no picture".
-                    Uri uri = new Uri(path, UriKind.Relative);
+                    // The path is the full disk path from the file dialog, so it is read as an
+                    // absolute file Uri. Any error makes this method return null, which the caller
+                    // treats as "no picture".
+                    Uri uri = new Uri(path, UriKind.Absolute);
                     image.BeginInit();
-                    StreamResourceInfo sr = System.Windows.Application.GetRemoteStream(uri);
-                    image.StreamSource = sr.Stream;
+                    image.UriSource = uri;
                     image.EndInit();
                     return image;
                 }
@@ -176,12 +174,15 @@ namespace CheckCode
                     affirm.IsEnabled = false;
                 }));
 
-                NorreLorManager.UpdateStatus s = nm.httpPost("/user/register", JMDJsonManager.SwitchToJSON(user), ref re);
+                NorreLorManager.UpdateStatus s = nm.httpPost("/user/register", ZALDANOJsonManager.SwitchToJSON(user), out re);
+                // The typed name is kept for the upload path below, because user is replaced by
+                // the reply.
+                string registerName = user.userName;
                 // The reply is parsed before the status is checked, so after a failed request user
                 // may be null or hold no useful data.
-                user = JMDJsonManager.ParseJSON<UserEntity>(re);
+                user = ZALDANOJsonManager.ParseJSON<UserEntity>(re);
 
-                if (s == NorreLorManager.UpdateStatus.success)
+                if (s == NorreLorManager.UpdateStatus.Net_OK)
                 {
                     Dispatcher.Invoke(new Action(delegate
                     {
@@ -207,9 +208,9 @@ namespace CheckCode
                         string ftpRemotePath = "/output/" + mf.getDevStr() + "/user/";
                         
                         
-                        NorreLorManager.UpdateStatus s2 = nm.HttpUploadFile("/upload-handler.php?remote_path=" + ftpRemotePath +user.userName, imagePath, ref n);
+                        NorreLorManager.UpdateStatus s2 = nm.HttpUploadFile("/upload-handler.php?remote_path=" + ftpRemotePath + registerName, imagePath, out n);
 
-                        if (s2 == NorreLorManager.UpdateStatus.success)
+                        if (s2 == NorreLorManager.UpdateStatus.Net_OK)
                         {
                             // Only the exact body "suc" counts as success. If the HTTP status is
                             // not success, nothing is shown at all, and the account stays

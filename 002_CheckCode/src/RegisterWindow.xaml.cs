@@ -155,14 +155,14 @@ namespace CheckCode
             string result = "";
             
             NorreLorManager.UpdateStatus status
-                = this.nm.httpPostForApp(RegisterUrl, ZALDANOJsonManager.SwitchToJSON(dic), ref result);
+                = this.nm.httpPostForApp(RegisterUrl, ZALDANOJsonManager.SwitchToJSON(dic), out result);
             switch (status)
             {
-                case NorreLorManager.UpdateStatus.SUCCESS:
+                case NorreLorManager.UpdateStatus.Net_OK:
                     RegisterEntity register = (RegisterEntity)ZALDANOJsonManager.ParseJSON<RegisterEntity>(result);
-                    // Hints appear only when status is 1. Any other status, and any failed post,
-                    // leave the hint unchanged.
-                    if (register.status == 1)
+                    // Hints appear only when status is 1. Any other status, a reply that does not
+                    // parse, and any failed post leave the hint unchanged.
+                    if (register != null && register.status == 1)
                     {
                         // Only 1101 carries contentData. A null contentData ends the handling
                         // without a hint.
@@ -311,15 +311,15 @@ namespace CheckCode
             string result = "";
 
             NorreLorManager.UpdateStatus status
-                = this.nm.httpPostForApp(getCodeUrl, ZALDANOJsonManager.SwitchToJSON(dic), ref result);
+                = this.nm.httpPostForApp(getCodeUrl, ZALDANOJsonManager.SwitchToJSON(dic), out result);
             switch (status)
             {
-                case NorreLorManager.UpdateStatus.SUCCESS:
+                case NorreLorManager.UpdateStatus.Net_OK:
                     RegisterEntity register = (RegisterEntity)ZALDANOJsonManager.ParseJSON<RegisterEntity>(result);
-                    // Both 4420 and 4424 disable the button. Any other code leaves it enabled so
-                    // the user can retry. TextViewChange enables it again whenever it runs with a
-                    // phone of 6 or more characters.
-                    if (register.error_code == 4420)
+                    // Both 4420 and 4424 disable the button. Any other code, or a reply that does
+                    // not parse, leaves it enabled so the user can retry. TextViewChange enables it
+                    // again whenever it runs with a phone of 6 or more characters.
+                    if (register != null && register.error_code == 4420)
                     {
                         this.Dispatcher.Invoke(new Action(() =>
                         {
@@ -328,7 +328,7 @@ namespace CheckCode
                         }));
 
                     }
-                    else if (register.error_code == 4424) {
+                    else if (register != null && register.error_code == 4424) {
                         this.Dispatcher.Invoke(new Action(() =>
                         {
                             this.hintLable.Content = "请勿重复发送";
@@ -355,7 +355,7 @@ namespace CheckCode
         private void toRegisterForReal()
         {
             BranoVik.WebSendEntity Wentity = new BranoVik.WebSendEntity();
-            Wentity.showWebViewType = BranoVik.ShowWebViewType.MERGEWINDOW;
+            Wentity.showWebViewType = BranoVik.ShowWebViewType.ShowWebViewType_Real;
             Wentity.uuid = this.uuid;
             Wentity.nickName = this.nickName;
 
@@ -366,7 +366,7 @@ namespace CheckCode
                 // The realUrl absolute address is passed here, while getCodeUrl and RegisterUrl
                 // are handed to httpPostForApp as relative paths.
                 BranoVik.WebBaseWindow webView = new BranoVik.WebBaseWindow(this.realUrl, Wentity, 530, 730);
-                webView.payType = BranoVik.WebBaseWindow.PayTypeResult.REGISTERFORAPP;
+                webView.payType = BranoVik.WebBaseWindow.PayTypeResult.PayTypeResult_Real;
                 webView.setHandleFunc(this.realResult);
                 webView.WindowStartupLocation = System.Windows.WindowStartupLocation.CenterOwner;
 

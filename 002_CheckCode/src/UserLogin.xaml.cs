@@ -38,6 +38,7 @@ namespace CheckCode
             nm = new NorreLorManager();
             devCode = new byte[20];
             mData = new List<byte>();
+            sm = SerialManage.GetSerialManageInstance(MySerialPort_DataReceived);
 
             langString = new LangString();
             langString = langString.Init();
@@ -149,9 +150,9 @@ namespace CheckCode
             mf.setDevStr(LangString.getDevCode(devCode));
 
             String recStr;
-            NorreLorManager.UpdateStatus status = nm.httpPost("http://203.0.113.10:8080/FunctionProject/interfaces/varify",JMDJsonManager.SwitchToJSON(user),out recStr);
-            user = (UserEntity)JMDJsonManager.ParseJSON<UserEntity>(recStr);
-            if (status == NorreLorManager.UpdateStatus.SUCCESS)
+            NorreLorManager.UpdateStatus status = nm.httpPost("http://203.0.113.10:8080/FunctionProject/interfaces/varify",ZALDANOJsonManager.SwitchToJSON(user),out recStr);
+            user = (UserEntity)ZALDANOJsonManager.ParseJSON<UserEntity>(recStr);
+            if (status == NorreLorManager.UpdateStatus.Net_OK)
             {
                 if (user != null && user.userName != null && user.password != null)
                 {
@@ -314,10 +315,10 @@ namespace CheckCode
             mf.setDevStr(LangString.getDevCode(devCode));
             String recStr;
             NorreLorManager.UpdateStatus status = nm.httpPost("http://203.0.113.10:8080/FunctionProject/interfaces/isRegister?" + mf.getDevStr(), "", out recStr);
-            if (status == NorreLorManager.UpdateStatus.SUCCESS)
+            if (status == NorreLorManager.UpdateStatus.Net_OK)
             {
                 UserEntity user = new UserEntity();
-                user = (UserEntity)JMDJsonManager.ParseJSON<UserEntity>(recStr);
+                user = (UserEntity)ZALDANOJsonManager.ParseJSON<UserEntity>(recStr);
                 if (user != null && user.status == 1)//未注册
                 {
                     this.Dispatcher.Invoke(new Action(() =>
@@ -399,6 +400,8 @@ namespace CheckCode
 
         public void reSetContent()
         {
+            Content_grid.Children.Clear();
+            Content_grid.Children.Add(new LoginView());
         }
 
         public void setDevStr(String str)
