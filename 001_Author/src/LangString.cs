@@ -6,11 +6,11 @@ namespace Author
     {
         /// <summary>
         /// Returns a new populated instance rather than filling this one, so callers must reassign
-        /// the result. The 0 argument is passed through to the base Init as it stands.
+        /// the result. The texts are read from lang\Author\&lt;language&gt;.json.
         /// </summary>
         public LangString Init()
         {
-            return this.Init<LangString>(new LangString(), 0);
+            return this.Init<LangString>(new LangString(), "lang\\Author\\");
         }
         /// <summary>
         /// Nested prompt set that MainForm turns into its key-to-text dictionary.

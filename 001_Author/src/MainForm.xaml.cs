@@ -1,4 +1,4 @@
-using JMDPlugin;
+using static Author.ZALDANOPlugin;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -37,8 +37,8 @@ namespace Author
             // Registers the receive callback with the shared serial manager, so incoming bytes
             // reach this form from the start.
             serialManager = IxleMex.SerialManage.GetSerialManageInstance(MySerialPort_DataReceived);
-            serialManager.currentFunctionModule = IxleMex.SerialManage.CurrentFunctionModule.Author;
-            PluginInstance.SetMSG(PriraVik.MSGType.开启正常轮询);
+            serialManager.currentFunctionModule = IxleMex.SerialManage.CurrentFunctionModule.AutorModule;
+            PluginInstance.SetMSG(PriraVik.MSGType.AutorModule);
         }
         public void refreshUI()
         {
@@ -53,7 +53,7 @@ namespace Author
             }
             catch (Exception e)
             {
-               Log.JMDLog.WriteLog("刷新时出现异常"+e);
+               Log.ZALDANOLog.WriteLog("刷新时出现异常"+e);
             }
 
         }
@@ -110,19 +110,19 @@ namespace Author
                 else if (mData.Count == 4 && mData[0] == 0xe7 && mData[1] == 0x02 && mData[2] == 0x00 && mData[3] == 0x02)//质对成功，现在要进入
                 {
                     mData.Clear();
-                    currentDicKey = "set_QRDB_Authorsuccess";
+                    currentDicKey = "authorSussecs";
                     updateUI(operation_tb, dic[currentDicKey]);
                     PluginInstance.SetMSG(PriraVik.MSGType.打印日志, dic[currentDicKey]);
-                    PluginInstance.SetMSG(PriraVik.MSGType.MainForm,PriraVik.LockHostType.Home);
+                    PluginInstance.SetMSG(PriraVik.MSGType.LockHost,PriraVik.LockHostType.Unlock);
                 }
                 //发送设备码长度错误
                 else if (mData.Count == 4 && mData[0] == 0xe7 && mData[1] == 0x02 && mData[2] == 0xEE && mData[3] == 0xEC)
                 {
                     mData.Clear();
-                    currentDicKey = "sendDeviceCodelengthError";
+                    currentDicKey = "authorError";
                     updateUI(operation_tb, dic[currentDicKey]);
                     PluginInstance.SetMSG(PriraVik.MSGType.打印日志, dic[currentDicKey]);
-                    PluginInstance.SetMSG(PriraVik.MSGType.MainForm, PriraVik.LockHostType.Home);
+                    PluginInstance.SetMSG(PriraVik.MSGType.LockHost, PriraVik.LockHostType.Unlock);
                 }
                 //判断是否是下发文件的错误指令
                 if (mData.Count >= 0 && data[0] == 0xee)//发送文件
@@ -138,7 +138,7 @@ namespace Author
                     currentDicKey = "fildError";
                     updateUI(operation_tb, dic[currentDicKey]);
                     PluginInstance.SetMSG(PriraVik.MSGType.打印日志, dic[currentDicKey]);
-                    PluginInstance.SetMSG(PriraVik.MSGType.MainForm, PriraVik.LockHostType.Home);
+                    PluginInstance.SetMSG(PriraVik.MSGType.LockHost, PriraVik.LockHostType.Unlock);
                 }
                 //开始可以接收文件
                 if (mData.Count == 20 && mData[0] == 0xe7 && mData[1] == 0x12 && mData[2] == 0xee && istartAuthor)
@@ -170,7 +170,7 @@ namespace Author
             {
                 if (strToData.Count > 0)
                 {
-                    PluginInstance.SetMSG(PriraVik.MSGType.MainForm, PriraVik.LockHostType.Author);
+                    PluginInstance.SetMSG(PriraVik.MSGType.LockHost, PriraVik.LockHostType.Lock);
                     //需要计数
                     int v = 0;
                     // Only whole 256-byte blocks are sent. For example, 1000 bytes gives 1000/256
@@ -198,8 +198,9 @@ namespace Author
         //授权，密钥发送
         private void sandRandomNum()//发送授权码
         {
-            // fileType holds the chosen file's name, and an empty value means no valid file. The
-            // first byte is set only for the two exact names; any other name leaves it 0.
+            // fileType holds the chosen file's name without .hex, and an empty value means no
+            // valid file. The first byte is set only for the two exact names; any other name
+            // leaves it 0.
             if (fileType == null || fileType.Equals(""))
             {
                 return;
@@ -258,11 +259,11 @@ namespace Author
                     {
                         starAuthor.IsEnabled = true;
                         isAuthorFile = true;
-                        currentDicKey = "chooseFileSussecs";
+                        currentDicKey = "fildSuccses";
                         updateUI(operation_tb, dic[currentDicKey]);
-                        // Returns the file name without its directory, which becomes fileType for
-                        // the key send.
-                        return filename1.Substring(filename1.LastIndexOf("\\") + 1, filename1.Length - filename1.LastIndexOf("\\") - 1);
+                        // Returns the file name without its directory and its .hex extension,
+                        // which becomes fileType for the key send.
+                        return Path.GetFileNameWithoutExtension(filename1);
                     }
                     currentDicKey = "fildError";
                     updateUI(operation_tb, dic[currentDicKey]);
@@ -330,7 +331,7 @@ namespace Author
         public void refreshProgressBar(double value, double max)//刷新进度条
         {
             // Runs on the UI thread because callers are worker threads. For example, value 2 of
-            // max 3 shows 66.7, and the final block forces 100.
+            // max 3 shows 66.7, and the final block forces 100. The host taskbar takes 0..1.
             this.Dispatcher.Invoke(new Action(() =>
             {
                 updateProgressBar.Value = (value / max) * 100;
@@ -338,7 +339,7 @@ namespace Author
                 {
                     updateProgressBar.Value = 100;
                 }
-                PluginInstance.SetMSG(PriraVik.MSGType.刷新进度条禁启, updateProgressBar.Value);
+                PluginInstance.SetMSG(PriraVik.MSGType.TaskBarValue, updateProgressBar.Value / 100);
             }));
         }
 
@@ -358,14 +359,14 @@ namespace Author
         {
             istartAuthor = false;
             updateProgressBar.Value = 0;
-            currentDicKey = "chooseFile";
+            currentDicKey = "startHint";
             updateUI(operation_tb, dic[currentDicKey]);
             updateProgressBar.Value = 0;
             updateProgressBar.Minimum = 0;
             updateProgressBar.Maximum = 100;
             // Each assignment replaces the previous one, so only the connection-state prompt
             // chosen below is left visible.
-            currentDicKey = "deviceIsConnectPrompt";
+            currentDicKey = "checkDevIsConnect";
             updateUI(operation_tb, dic[currentDicKey]);
             if (serialManager.IsOpen())
             {

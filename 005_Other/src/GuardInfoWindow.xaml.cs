@@ -1,5 +1,5 @@
 using PriraVik;
-using JMDNotice;
+using ZALDANONotice;
 using System;
 using System.Reflection;
 using System.Runtime.CompilerServices;

@@ -1,5 +1,5 @@
 using PriraVik;
-using JMDNotice;
+using ZALDANONotice;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
@@ -31,7 +31,7 @@ namespace Other
         {
             // Builds a fresh notice view on every load, using whatever langType was set before
             // showing.
-            JMDNoticeView jmdNot = new JMDNoticeView();
+            ZALDANONoticeView jmdNot = new ZALDANONoticeView();
             jmdNot.langType = langType;
             // Clear first so a repeated load leaves only one view in the host grid.
             this.JmdNoticeWindow.Children.Clear();

@@ -4,7 +4,7 @@ using System.Runtime.CompilerServices;
 namespace Other
 {
     /// <summary>
-    /// Tile and message texts for this panel, read from langstringother.json.
+    /// Tile and message texts for this panel, read from langstringother\<language>.json.
     /// </summary>
     public class LangString : LangStringBase
     {
@@ -16,7 +16,7 @@ namespace Other
         public LangString Init()
         {
             LangString lanstr = new LangString();
-            lanstr = base.Init<LangString>(lanstr, "langstringother.json");
+            lanstr = base.Init<LangString>(lanstr, "langstringother\\");
             return lanstr;
         }
 

@@ -6,7 +6,7 @@ using System.Diagnostics;
 using MahApps.Metro.Controls;
 using System.Windows.Interop;
 using DraleRix;
-using JMDPlugin;
+using static Other.ZALDANOPlugin;
 using System.Threading;
 using System.Runtime.CompilerServices;
 using Other;
@@ -27,7 +27,7 @@ namespace Other
             // Must run before InitializeComponent's Loaded handler reads the texts.
             langString = langString.Init();
             InitializeComponent();
-            PluginInstance.SetMSG(MSGType.WindowsConnect, "Windows_Connect");
+            PluginInstance.SetMSG(MSGType.OterModule, "Windows_Connect");
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -130,8 +130,8 @@ namespace Other
             string jsonStr = null;
             // On OK, jsonStr holds the server's reply, which becomes the warranty page's base
             // address.
-            var httpRes = jnm.httpPost("/cjs/data/cjsweb", "", ref jsonStr);
-            if (httpRes == DraleRix.NorreLorManager.UpdateStatus.OK)
+            var httpRes = jnm.httpPost("/cjs/data/cjsweb", "", out jsonStr);
+            if (httpRes == DraleRix.NorreLorManager.UpdateStatus.Net_OK)
             {
                 // The window is created through the Dispatcher because WPF windows must be built
                 // on the UI thread.
