@@ -30,6 +30,8 @@ namespace DraleRix {
         public static string apiUrl_v2;
         
         public static string apiUrl_app_v1;
+
+        public static string loginURL;
         
         public static string UpdateDir;
         
@@ -589,6 +591,8 @@ namespace DraleRix {
 
             apiUrl_v2 = "http://server.example/api_v2.php";
             apiUrl_app_v1 = "http://server.example/api_app_v1.php";
+            // 与核码登录页的注册查询（LockService/app/checkIsRegister）同一服务
+            loginURL = "http://203.0.113.10:8080/LockService/app/login";
             UpdateDir = "";
 
             // 64-bit Windows keeps the registry keys of 32-bit programs under this node.

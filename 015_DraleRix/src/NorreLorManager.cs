@@ -221,6 +221,29 @@ namespace DraleRix
             Net_RError,
             Net_Unknow
         }
+        /// <summary>
+        /// 完整的 http:// 或 https:// 地址原样使用，其余路径接在 baseAddr 后面
+        /// </summary>
+        private static string GetUrl(string baseAddr, string pathName)
+        {
+            return pathName.StartsWith("http://") || pathName.StartsWith("https://") ? pathName : baseAddr + pathName;
+        }
+
+        /// <summary>
+        /// 服务器返回错误状态（如 500）时 GetResponse 抛出 WebException，这里取出其中的应答，由调用处按 Net_Error 处理
+        /// </summary>
+        private static HttpWebResponse GetResponse(HttpWebRequest request)
+        {
+            try
+            {
+                return (HttpWebResponse)request.GetResponse();
+            }
+            catch (WebException ex) when (ex.Response is HttpWebResponse)
+            {
+                return (HttpWebResponse)ex.Response;
+            }
+        }
+
         //通讯类
         /// <summary>
         /// 上传文件
@@ -228,7 +251,7 @@ namespace DraleRix
         [MethodImpl(MethodImplOptions.NoInlining)]
         public UpdateStatus HttpUploadFile(string url, string path, out string recStr)
         {
-            url = MyStrings.ServerAddr + url;
+            url = GetUrl(MyStrings.ServerAddr, url);
 
             recStr = "";
             try
@@ -306,7 +329,7 @@ namespace DraleRix
             try
             {
 
-                request = (HttpWebRequest)HttpWebRequest.Create(MyStrings.ServerAddr + pathName);
+                request = (HttpWebRequest)HttpWebRequest.Create(GetUrl(MyStrings.ServerAddr, pathName));
                 request.Method = "POST";
                 request.Accept = "application/json, text/javascript, */*; q=0.01";
                 request.Headers.Add("p0", "codeEX;" + NorreLor.AESUtil.AesEncrypt(NorreLor.AESUtil.CreateRandomCode(4) + ";" + NorreLor.AESUtil.CreateRandomCode(4) + ";" + NorreLor.AESUtil.CreateRandomCode(4) + ";" + NorreLor.AESUtil.CreateRandomCode(4), "ENCRYPT_KEY_PLACEHOLDER"));
@@ -319,14 +342,14 @@ namespace DraleRix
 
 
                 request.Timeout = 15000;
-                hwResponse = (HttpWebResponse)request.GetResponse();
+                hwResponse = GetResponse(request);
                 if (hwResponse.Headers.Get("responseData") != null)
                 {
                     string serverpkey = hwResponse.Headers.Get("responseData");
                     serverpkey = serverpkey.Replace("responseData=", "");
 
                     serverpkey = NorreLor.AESUtil.AesDecrypt(serverpkey, "DECRYPT_KEY_PLACEHOLDER");
-                    if (serverpkey.Length >= 15)
+                    if (serverpkey.Length >= 16)
                     {
                         string strTest = serverpkey.Substring(5, 1)
                                        + serverpkey.Substring(10, 1)
@@ -378,7 +401,7 @@ namespace DraleRix
             HttpWebResponse hwResponse;
             try
             {
-                var httpWebRequest = (HttpWebRequest)WebRequest.Create(MyStrings.apiUrl_v2 + pathName);
+                var httpWebRequest = (HttpWebRequest)WebRequest.Create(GetUrl(MyStrings.apiUrl_v2, pathName));
                 httpWebRequest.Method = "POST";
                 httpWebRequest.Accept = "application/json, text/javascript, */*; q=0.01";
 
@@ -388,7 +411,7 @@ namespace DraleRix
                 httpWebRequest.GetRequestStream().Write(bt, 0, bt.Length);
 
                 httpWebRequest.Timeout = 15000;
-                hwResponse = (HttpWebResponse)httpWebRequest.GetResponse();
+                hwResponse = GetResponse(httpWebRequest);
                 if (hwResponse.StatusCode == HttpStatusCode.OK)
                 {
                     StreamReader dataStream = new StreamReader(hwResponse.GetResponseStream(), Encoding.UTF8);
@@ -421,7 +444,7 @@ namespace DraleRix
             HttpWebResponse hwResponse;
             try
             {
-                var httpWebRequest = (HttpWebRequest)WebRequest.Create(MyStrings.apiUrl_app_v1 + pathName);
+                var httpWebRequest = (HttpWebRequest)WebRequest.Create(GetUrl(MyStrings.apiUrl_app_v1, pathName));
 
                 httpWebRequest.Method = "POST";
                 httpWebRequest.Accept = "application/json, text/javascript, */*; q=0.01";
@@ -432,7 +455,7 @@ namespace DraleRix
                 httpWebRequest.GetRequestStream().Write(bt, 0, bt.Length);
 
                 httpWebRequest.Timeout = 15000;
-                hwResponse = (HttpWebResponse)httpWebRequest.GetResponse();
+                hwResponse = GetResponse(httpWebRequest);
                 if (hwResponse.StatusCode == HttpStatusCode.OK)
                 {
                     StreamReader dataStream = new StreamReader(hwResponse.GetResponseStream(), Encoding.UTF8);
@@ -470,7 +493,7 @@ namespace DraleRix
 
             try
             {
-                request = (HttpWebRequest)HttpWebRequest.Create(MyStrings.ServerAddr + pathName);
+                request = (HttpWebRequest)HttpWebRequest.Create(GetUrl(MyStrings.ServerAddr, pathName));
                 request.Method = "POST";
                 request.Accept = "application/json, text/javascript, */*; q=0.01";
                 request.Headers.Add("p0", "codeEX;" + NorreLor.AESUtil.AesEncrypt(NorreLor.AESUtil.CreateRandomCode(4) + ";" + NorreLor.AESUtil.CreateRandomCode(4) + ";" + NorreLor.AESUtil.CreateRandomCode(4) + ";" + NorreLor.AESUtil.CreateRandomCode(4), "ENCRYPT_KEY_PLACEHOLDER"));
@@ -479,7 +502,7 @@ namespace DraleRix
                 bt = Encoding.UTF8.GetBytes(jsonStr);
                 request.ContentLength = bt.Length;
                 request.GetRequestStream().Write(bt, 0, bt.Length);
-                hwResponse = (HttpWebResponse)request.GetResponse();
+                hwResponse = GetResponse(request);
 
                 bl = 0;
                 if (hwResponse.Headers.Get("CONTENT_LEN") != null)
@@ -492,7 +515,7 @@ namespace DraleRix
                     serverpkey = serverpkey.Replace("responseData=", "");
 
                     serverpkey = NorreLor.AESUtil.AesDecrypt(serverpkey, "DECRYPT_KEY_PLACEHOLDER");
-                    if (serverpkey.Length >= 15)
+                    if (serverpkey.Length >= 16)
                     {
                         string strTest = serverpkey.Substring(5, 1)
                                        + serverpkey.Substring(10, 1)
@@ -530,7 +553,7 @@ namespace DraleRix
                     }
 
 
-                    if (data.Length != 0 && data.Length == hwResponse.ContentLength)
+                    if (data.Length != 0 && readLength == hwResponse.ContentLength)
                     {
                         outString = data;
                         return UpdateStatus.Net_OK;

@@ -76,9 +76,10 @@ namespace IxleMex
         [MethodImpl(MethodImplOptions.NoInlining)]
         public string[] getSerialPortInfo()
         {
-            // Returns DeviceID of every WMI serial port; this can differ from the port list the
-            // .NET SerialPort class reports, because WMI may not list every port.
-            return MulGetHardwareInfo(HardwareEnum.Win32_SerialPort, "DeviceID");
+            // Returns the Name of every WMI serial port, e.g. "USB Serial Port (COM5)", from which
+            // the caller cuts the port name; this can differ from the port list the .NET
+            // SerialPort class reports, because WMI may not list every port.
+            return MulGetHardwareInfo(HardwareEnum.Win32_SerialPort, "Name");
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static string[] MulGetHardwareInfo(HardwareEnum hardType, string propKey)

@@ -148,13 +148,13 @@ namespace IxleMex
 
                 MySerialPort.DataReceived += MySerialPort_DataReceived;
 
-                SendCurrentStatus(DevStatusType.Open);
+                SendCurrentStatus(DevStatusType.OpenSuccess);
                 return true;
             }
             catch (Exception ex)
             {
                 ZALDANOLog.WriteLog("串口打开失败" + ex.Message + "\r\n" + ex.StackTrace);
-                SendCurrentStatus(DevStatusType.OpenFaile);
+                SendCurrentStatus(DevStatusType.OpenFail);
                 return false;
             }
         }
@@ -284,7 +284,7 @@ namespace IxleMex
             catch (Exception ex)
             {
                 ZALDANOLog.WriteLog("串口发送数据失败" + ex.Message + "\r\n" + ex.StackTrace);
-                SendCurrentStatus(DevStatusType.SendFaile);
+                SendCurrentStatus(DevStatusType.SendDataFail);
             }
           
         }
@@ -309,7 +309,7 @@ namespace IxleMex
                     
                     MySerialPort.Write(data, 0, data.Length);
                     // A negative time other than -1 makes Thread.Sleep throw, which is caught and
-                    // reported as SendFaile.
+                    // reported as SendDataFail.
                     Thread.Sleep(time);
                     Thread T = new Thread(MySerialPort_DataReceived);
                     T.Start();
@@ -320,7 +320,7 @@ namespace IxleMex
             catch (Exception ex)
             {
                 ZALDANOLog.WriteLog("串口发送数据失败" + ex.Message + "\r\n" + ex.StackTrace);
-                SendCurrentStatus(DevStatusType.SendFaile);
+                SendCurrentStatus(DevStatusType.SendDataFail);
             }
 
         }
@@ -341,7 +341,7 @@ namespace IxleMex
             catch (Exception ex)
             {
                 ZALDANOLog.WriteLog("串口发送数据失败" + ex.Message + "\r\n" + ex.StackTrace);
-                SendCurrentStatus(DevStatusType.SendFaile);
+                SendCurrentStatus(DevStatusType.SendDataFail);
             }
 
         }
@@ -361,7 +361,7 @@ namespace IxleMex
             catch (Exception ex)
             {
                 ZALDANOLog.WriteLog("串口发送数据失败" + ex.Message + "\r\n" + ex.StackTrace);
-                SendCurrentStatus(DevStatusType.SendFaile);
+                SendCurrentStatus(DevStatusType.SendDataFail);
             }
 
         }
@@ -383,7 +383,7 @@ namespace IxleMex
 
                 }
                 // Close status is raised even when no port was open.
-                SendCurrentStatus(DevStatusType.Close);
+                SendCurrentStatus(DevStatusType.CloseSuccess);
             }
             catch (Exception)
             {
@@ -428,11 +428,11 @@ namespace IxleMex
                 if (this.mDevStatusMsgHandle != null)
                 {
                     this.mDevStatusMsgHandle(false);
-                    SendCurrentStatus(DevStatusType.DisConnect);
+                    SendCurrentStatus(DevStatusType.ConnectLost);
                 }
                 else
                 {
-                    SendCurrentStatus(DevStatusType.NULL);
+                    SendCurrentStatus(DevStatusType.NotConnect);
                 }
                 Thread.Sleep(800);
             }
@@ -456,7 +456,7 @@ namespace IxleMex
                         if (this.mDevStatusMsgHandle != null)
                         {
                             this.mDevStatusMsgHandle(false);
-                            SendCurrentStatus( DevStatusType.DisConnect);
+                            SendCurrentStatus( DevStatusType.ConnectLost);
                         }
                         continue;
                     }
@@ -465,7 +465,7 @@ namespace IxleMex
                         if (this.mDevStatusMsgHandle != null)
                         {
                             this.mDevStatusMsgHandle(false);
-                            SendCurrentStatus( DevStatusType.DisConnect);
+                            SendCurrentStatus( DevStatusType.ConnectLost);
                         }
                     }
                 }
@@ -476,7 +476,7 @@ namespace IxleMex
                         if (this.mDevStatusMsgHandle != null)
                         {
                             this.mDevStatusMsgHandle(true);
-                            SendCurrentStatus( DevStatusType.NULL);
+                            SendCurrentStatus( DevStatusType.NotConnect);
 
                         }
                         try
@@ -519,7 +519,7 @@ namespace IxleMex
             {
                 if (DevStatusEven != null)
                 {
-                    DevStatusEven(DevType.VbtSerial, status);
+                    DevStatusEven(DevType.Serial, status);
                 }
             }
             catch (Exception ex)

@@ -1,4 +1,5 @@
 using DataType;
+using BranoVik.LanguageSetting;
 
 namespace BranoVik
 {

@@ -1,4 +1,5 @@
 using PriraVik;
+using BranoVik.LanguageSetting;
 using MahApps.Metro.Controls;
 using MahApps.Metro.Controls.Dialogs;
 using System;

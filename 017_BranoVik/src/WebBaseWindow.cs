@@ -17,13 +17,6 @@ using Log;
 using Microsoft.Win32;
 namespace BranoVik
 {
-    //用于区分显示的网页类型
-    public enum ShowWebViewType
-    {
-        
-        ShowWebViewType_Pay,
-        ShowWebViewType_Real
-    }
     /// <summary>
     /// 充值页面
     /// </summary>
@@ -268,7 +261,7 @@ namespace BranoVik
         public void PayError(int e)
         {
 
-            instance.Wtest("支付失败 code:");
+            instance.Wtest("支付失败 code:" + e);
         }
         public void GetPayList(String str) {
             instance.payListStr = str;
