@@ -78,6 +78,17 @@ namespace DraleRix.Tests
         }
 
         [Fact]
+        public void LanguageTableIsReadFromTheLangTypeFolder()
+        {
+            WindowsPaths.Link("langType\\langType.json");
+            LangTypeMoudules table = new LangTypeMoudules();
+            table = table.InitLangType(table);
+
+            Assert.Equal("English", table.getProperties(table.modudlesLangType)["EnglishText"]);
+            Assert.Equal("Authorization", table.getProperties(table.modulesInfo.authorModule.titleName)["EnglishText"]);
+        }
+
+        [Fact]
         public void PropertiesAreKeyedByPropertyNameWithoutUnsetTexts()
         {
             var dic = new LangStringBase().getProperties(new Texts { title = "t" });
