@@ -383,8 +383,13 @@ namespace CheckCode
             }));
         }
 
+        //注册完成后关闭注册窗口（网页窗口先关闭）
         private void realResult(BranoVik.WebBaseWindow.PayTypeResult type)
         {
+            if (type == BranoVik.WebBaseWindow.PayTypeResult.PayTypeResult_Real)
+            {
+                this.Dispatcher.BeginInvoke(new Action(this.Close));
+            }
         }
     }
 }
