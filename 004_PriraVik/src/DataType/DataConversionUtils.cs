@@ -66,9 +66,9 @@ namespace DataType
             }
             catch (Exception)
             {
-                // Any bad digit, or a null string, returns a one-byte array holding 0 rather than
-                // throwing, so callers cannot tell failure from a real single zero byte.
-                return new Byte[1];
+                // Any bad digit, or a null string, returns null, so callers can tell failure from
+                // real data.
+                return null;
             }
         }
 

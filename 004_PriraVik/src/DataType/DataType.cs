@@ -246,16 +246,21 @@ namespace DataType
             StreamReader sr = new StreamReader(path, Encoding.UTF8);
             string line;
             Dictionary<string, string> keyValuePairs = new Dictionary<string, string>();
-            while ((line = sr.ReadLine()) != null)
+            try
             {
-                string[] kvp = line.ToString().Split(',');
-                // Each line must hold a comma; a line without one throws IndexOutOfRangeException,
-                // and a repeated key throws ArgumentException, leaving the reader open. Text after
-                // a second comma is dropped.
-                keyValuePairs.Add(kvp[0], kvp[1]);
+                while ((line = sr.ReadLine()) != null)
+                {
+                    string[] kvp = line.ToString().Split(',');
+                    // Each line must hold a comma; a line without one throws IndexOutOfRangeException,
+                    // and a repeated key throws ArgumentException; the reader is closed either way.
+                    // Text after a second comma is dropped.
+                    keyValuePairs.Add(kvp[0], kvp[1]);
+                }
             }
-
-            sr.Close();
+            finally
+            {
+                sr.Close();
+            }
             return keyValuePairs;
         }
     }
