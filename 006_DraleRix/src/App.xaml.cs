@@ -113,7 +113,8 @@ namespace DraleRix
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void client_DownloadFileCompleted(object sender, System.ComponentModel.AsyncCompletedEventArgs e)
         {
-            if (e.UserState != null)
+            // A failed or cancelled download is neither unpacked nor followed by a restart.
+            if (e.UserState != null && e.Error == null && !e.Cancelled)
             {
                 new System.Threading.Thread(new System.Threading.ThreadStart(ExtractFlie)).Start();
             }

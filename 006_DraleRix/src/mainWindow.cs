@@ -184,6 +184,7 @@ namespace DraleRix
         {
             // Scans for the 0xE7 start byte; a new frame is only started when no partial frame is
             // buffered, so a second 0xE7 in the same chunk never restarts collection.
+            bool isNewFrame = false;
             for (int i = 0; i < buf.Length; i++)
             {
                 if (buf[i] == 0xe7)
@@ -193,6 +194,7 @@ namespace DraleRix
                         break;
                     }
                     mData.AddRange(buf.Skip(i));
+                    isNewFrame = true;
                     break;
                 }
             }
@@ -202,10 +204,10 @@ namespace DraleRix
             {
                 mData.Clear();
             }
-            // Continuation chunks are appended only while a frame is open and under 20 bytes, and
-            // only when the chunk does not itself begin with 0xE7; a chunk such as 12 bytes then 8
-            // bytes completes a 20-byte frame.
-            if (mData.Count > 0 && mData.Count < 20 && buf[0] != 0xe7)
+            // Continuation chunks are appended only while a frame is open and under 20 bytes, only
+            // when this chunk did not start the frame, and only when the chunk does not itself
+            // begin with 0xE7; a chunk such as 12 bytes then 8 bytes completes a 20-byte frame.
+            if (mData.Count > 0 && mData.Count < 20 && !isNewFrame && buf[0] != 0xe7)
             {
                 mData.AddRange(buf);
             }
@@ -243,8 +245,9 @@ namespace DraleRix
 	     */        
 		private void getCydeVoVersionCode()
 		{
-			// Repeats the frame check because this runs on its own thread and devData can be
-			// replaced or nulled by getVersionForCydevo meanwhile.
+			// Works on a local copy and repeats the frame check because this runs on its own
+			// thread and the field can be replaced or nulled by getVersionForCydevo meanwhile.
+			byte[] devData = this.devData;
 			if (devData != null && devData.Length == 20 && devData[0] == 0Xe7 && devData[1] == 0x12 && devData[2] == 0xEE)
 			{
 				devType = 1;
@@ -847,10 +850,10 @@ namespace DraleRix
 						{
 							if (msg != null)
 							{
-								// The message is "text-path"; only the part after the first '-' is
-								// kept, so a path with its own '-' is cut short, and a message
-								// without '-' throws and is logged.
-								string[] s = ((string)msg).Split('-');
+								// The message is "text-path"; it is cut at the first '-' only, so a
+								// path with its own '-' is kept whole, and a message without '-'
+								// throws and is logged.
+								string[] s = ((string)msg).Split(new char[] { '-' }, 2);
                                 filePath = s[1] != null ? s[1] : "";
                                 BranoVik.MessageDialogManager.Instance.ShowDialogMore(s[0], langString.openFile, langString.Iknown, MSGType.ShowMSGOpenFile);
 							}
@@ -1334,7 +1337,7 @@ namespace DraleRix
 					}
 				}
 				//手动重新连接手绘板
-				if (comboBox.SelectedIndex >= 0 && comboBox.SelectedIndex < portNames.Length)
+				if (comboBox.SelectedItem != null)
 				{
 					// While connected, choosing another port does nothing.
 					if (comConnetState)
@@ -1344,7 +1347,9 @@ namespace DraleRix
 					else
 					{
 						//直接强制重新打开之前关闭的当前串口设备
-						if (mSerialManage.OpenSerial(portNames[comboBox.SelectedIndex], 115200, 8, false))
+						// The chosen item is the port name, whether the combo holds the device's port
+						// or the raw port names.
+						if (mSerialManage.OpenSerial(comboBox.SelectedItem.ToString(), 115200, 8, false))
 						{
 							isShowUpdateDialog = true;
 							sendDevtypeCmd();
