@@ -108,6 +108,7 @@ namespace CydeVo
         Thread t;
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
+            isUnloaded = false;
             t = new Thread(getUpdateInfo);
             t.Start();
 
@@ -363,7 +364,7 @@ namespace CydeVo
                 else if (updata_mode == 1)
                 {
                     str_data = "";
-                    str_data = File.ReadAllText(tempname, Encoding.Default);
+                    str_data = Encoding.Default.GetString(content);
 
                     temp = strToHexByte_2(str_data);
 
@@ -389,7 +390,7 @@ namespace CydeVo
                 {
                     MessageBox.Show(langString.promptForAction.canNotConnetFile);
                 }
-                if (!this.port && this.com_name != null)
+                if (serialManager.IsOpen())
                 {
                     try
                     {
@@ -490,7 +491,7 @@ namespace CydeVo
             mData.AddRange(buffer);
 
             ZALDANOLog.WriteLogForUpdate(DataConversionUtils.byteToHexStr(buffer), "GetData");
-            if (devLangType != null || devLangType != "")
+            if (devLangType != null && devLangType != "")
             {
                 switch (buffer[0])
                 {
@@ -677,7 +678,7 @@ namespace CydeVo
                     {
                         if (((temp.Length - 1) % 256) == 0)
                         {
-                            for (long bx = 0; bx < (block_num - 1); bx++)
+                            for (long bx = 0; bx < block_num; bx++)
                             {
                                 for (uint i2 = 0; i2 < 256; i2++)
                                 {
@@ -768,7 +769,7 @@ namespace CydeVo
                     {
                         if (((temp.Length - 1) % 256) == 0)
                         {
-                            for (long bb = 0; bb < (block_num - 1); bb++)
+                            for (long bb = 0; bb < block_num; bb++)
                             {
                                 for (uint i2 = 0; i2 < 256; i2++)
                                 {
@@ -854,7 +855,7 @@ namespace CydeVo
                     {
                         if (((temp.Length - 1) % 256) == 0)
                         {
-                            for (long bb = 0; bb < (block_num - 1); bb++)
+                            for (long bb = 0; bb < block_num; bb++)
                             {
                                 for (uint i2 = 0; i2 < 256; i2++)
                                 {
@@ -939,7 +940,7 @@ namespace CydeVo
                     {
                         if (((temp.Length - 1) % 256) == 0)
                         {
-                            for (long bb = 0; bb < (block_num - 1); bb++)
+                            for (long bb = 0; bb < block_num; bb++)
                             {
                                 for (uint i2 = 0; i2 < 256; i2++)
                                 {
@@ -1024,7 +1025,7 @@ namespace CydeVo
                     {
                         if (((temp.Length - 1) % 256) == 0)
                         {
-                            for (long bb = 0; bb < (block_num - 1); bb++)
+                            for (long bb = 0; bb < block_num; bb++)
                             {
                                 for (uint i2 = 0; i2 < 256; i2++)
                                 {
@@ -1122,6 +1123,13 @@ namespace CydeVo
 
                     if (open_firmware_flag != 108)
                     {
+                        updateTextbox(operation_tb, getDicString("updateFail"));
+                        PluginInstance.SetMSG(MSGType.ShowMessageDialog, langString.promptForAction.pleaseRestartDev);
+                        PluginInstance.SetMSG(MSGType.LockHost, LockHostType.Unlock);
+                        isStart = true;
+                        send_begin = false;
+                        send_data = false;
+                        uploadErrorLog();
                         return;
                     }
                     string str;
@@ -1585,6 +1593,13 @@ namespace CydeVo
             catch (Exception e)
             {
                 ZALDANOLog.WriteLog("更新出错" + e);
+                updateTextbox(operation_tb, getDicString("updateFail"));
+                PluginInstance.SetMSG(MSGType.ShowMessageDialog, langString.promptForAction.pleaseRestartDev);
+                PluginInstance.SetMSG(MSGType.LockHost, LockHostType.Unlock);
+                isStart = true;
+                send_begin = false;
+                send_data = false;
+                uploadErrorLog();
             }
 
 
