@@ -74,12 +74,14 @@ namespace CheckCode
         {
             try
             {
-                Bitmap bm =  CheckCode.Properties.Resources.logo;
-                MemoryStream MS = new MemoryStream();
-                bm.Save(MS, bm.RawFormat);
-                byte[] img = MS.GetBuffer();
-                MS.Close();
-                return img;
+                using (Bitmap bm =  CheckCode.Properties.Resources.logo)
+                using (MemoryStream MS = new MemoryStream())
+                {
+                    bm.Save(MS, bm.RawFormat);
+                    byte[] img = MS.ToArray();
+                    MS.Close();
+                    return img;
+                }
             }
             catch (Exception E)
             {
@@ -117,6 +119,7 @@ namespace CheckCode
             }
             catch (Exception ex)
             {
+                Log.ZALDANOLog.WriteLog(ex);
             }
 
         }

@@ -81,6 +81,8 @@ namespace CheckCode
 
 		private void MySerialPort_DataReceived(byte[] data)
 		{
+			// A chunk that arrives while a frame is buffered continues it, even if it starts with 0xE7
+			bool isFollowing = mData.Count > 0;
 			for (int i = 0; i < data.Length; i++)
 			{
 				if (data[i] == '\u00e7')
@@ -95,7 +97,7 @@ namespace CheckCode
 			if (mData.Count > 20)
 				mData.Clear();
 
-			if (mData.Count > 0 && mData.Count < 20 && data[0] != '\u00e7')
+			if (isFollowing && mData.Count > 0 && mData.Count < 20)
 			{
 				mData.AddRange(data);
 			}

@@ -144,6 +144,10 @@ namespace CheckCode
             {
                 toRegister();
             }
+            else
+            {
+                MessageBox.Show(langString.netError);
+            }
         }
 
         private bool compressImageZip() {
@@ -192,7 +196,7 @@ namespace CheckCode
 
                     // Error code 102 means the name is already taken, and 101 is the only code
                     // that goes on to upload the zip. Any other code, or an answer that could not
-                    // be parsed, ends the method with no message.
+                    // be parsed, shows nullError.
                     if (user != null && user.error_code == 102)
                     {
                         MessageBox.Show(langString.thisUserNameRegistered);
@@ -212,9 +216,9 @@ namespace CheckCode
 
                         if (s2 == NorreLorManager.UpdateStatus.Net_OK)
                         {
-                            // Only the exact body "suc" counts as success. If the HTTP status is
-                            // not success, nothing is shown at all, and the account stays
-                            // registered without its photos.
+                            // Only the exact body "suc" counts as success. Any other body, or an
+                            // upload that fails, shows netError; the account stays registered
+                            // without its photos.
                             if (n != null && n == "suc")
                             {
                                 MessageBox.Show(langString.registerSucces);
@@ -233,6 +237,14 @@ namespace CheckCode
                                 return;
                             }
                         }
+                        else
+                        {
+                            MessageBox.Show(langString.netError);
+                        }
+                    }
+                    else
+                    {
+                        MessageBox.Show(langString.nullError);
                     }
 
                 }

@@ -345,6 +345,10 @@ namespace CheckCode
 
                     break;
                 default:
+                    this.Dispatcher.Invoke(new Action(() =>
+                    {
+                        this.hintLable.Content = "验证码发送失败，请稍后重试";
+                    }));
                     break;
             }
         }

@@ -99,6 +99,7 @@ namespace CheckCode
 
         private void MySerialPort_DataReceived(byte[] data)
         {
+            bool isFollowing = mData.Count > 0;//已缓存半帧时，本段是其后续（即使以0xE7开头）
             for (int i = 0; i < data.Length; i++ )
             {
                 if (data[i] == 0xE7)//寻找数据头
@@ -120,7 +121,7 @@ namespace CheckCode
                 mData.Clear();
             }
 
-            if (mData.Count>0 && mData.Count<20 && data[0]!=0xE7)
+            if (isFollowing && mData.Count>0 && mData.Count<20)
             {
                 mData.AddRange(data);
             }
@@ -199,7 +200,7 @@ namespace CheckCode
 
             this.Dispatcher.Invoke(new Action(() =>
             {
-                nm.loginClient(out loginStrRec, "ma=jmd&ps=kidsbox" + "&code=" + codeStr + "&user=" + user_tb.Text + "&pwd=" + pwd_tb.Password + "&");
+                nm.loginClient(out loginStrRec, "ma=jmd&ps=kidsbox" + "&code=" + codeStr + "&user=" + Uri.EscapeDataString(user_tb.Text) + "&pwd=" + Uri.EscapeDataString(pwd_tb.Password) + "&");
 
             }));
 
