@@ -234,12 +234,18 @@ namespace ObdeRa
                                 catch (Exception err)
                                 {
                                     Log.ZALDANOLog.WriteLog(err);
+                                    toStartMain();
                                 }
                             }
                             else
                             {
                                 toStartMain();
                             }
+                        }
+                        else
+                        {
+                            UpdateTextBoxt(langString.promptForAction.fileInfoLose);
+                            toStartMain();
                         }
                     }
                     else
@@ -319,6 +325,7 @@ namespace ObdeRa
             catch (Exception err)
             {
                 WriteLog(err);
+                toStartMain();
             }
         }
 
@@ -382,7 +389,15 @@ namespace ObdeRa
             string zipPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, fileName);
             if (File.Exists(zipPath))
             {
-                UnZip(zipPath, AppDomain.CurrentDomain.BaseDirectory, "");
+                try
+                {
+                    UnZip(zipPath, AppDomain.CurrentDomain.BaseDirectory, "");
+                }
+                catch (Exception err)
+                {
+                    WriteLog(err);
+                    toStartMain();
+                }
             }
         }
 

@@ -66,6 +66,7 @@ namespace NorviRio
         private String firmware;
         private String serialnumber;
         private bool isUnloaded = false; //界面是否被注销的标志
+        private bool reciveinfoflag; //分包接收的是设备信息回复
         int RedataNum;
         #endregion Property
 
@@ -220,6 +221,7 @@ namespace NorviRio
                 }
                 else if (((buffer[0] == 204) && (buffer.Length == 1) && (recivenum == 0)) || ((buffer[0] == 205) && (buffer.Length == 1) && (recivenum == 0)))
                 {
+                    reciveinfoflag = buffer[0] == 205;
                     if (buffer[0] == 204)
                     {
                         recivenum++;
@@ -234,6 +236,7 @@ namespace NorviRio
                 else if (((buffer[0] == 204) && (buffer.Length > 1) && (buffer.Length <= 3) && (recivenum == 0)) || ((buffer[0] == 205) && (buffer.Length > 1) && (buffer.Length <= 14) && (recivenum == 0)))
                 {
                     recivenum = buffer.Length;
+                    reciveinfoflag = buffer[1] == 222;
                     if (buffer[1] == 221)
                     {
                         for (int i = 0; i < buffer.Length; i++) { tempserialdata[i] = (Byte)buffer[i]; }
@@ -246,7 +249,7 @@ namespace NorviRio
                 else if (recivenum >= 1)
                 {
                     int i = 0;
-                    if (errornum == 7)
+                    if (reciveinfoflag)
                     {
                         for (; i < buffer.Length; ++i)
                         {
@@ -264,7 +267,7 @@ namespace NorviRio
                     }
 
 
-                    if ((recivenum == 4) && (tempserialdata[1] == 221))
+                    if ((recivenum == 4) && !reciveinfoflag && (tempserialdata[1] == 221))
                     {
                         recivenum = 0;
                         if ((tempserialdata[0] == 204) && (tempserialdata[1] == 221) && (tempserialdata[2] == 2) && (tempserialdata[3] == 2))
@@ -283,12 +286,12 @@ namespace NorviRio
                         if ((tempserialdata[0] == 204) && (tempserialdata[1] == 221) && (tempserialdata[2] == 242) && (tempserialdata[3] == 242))
                         {
                             System.Threading.Thread.Sleep(500);
-                            if (errornum == 1)
+                            if (errornum == 1 || errornum == 2 || errornum == 3)
                             {
                                 RedataNum++;
                                 serialManager.SendData(SentData, 0, 260);
                                 System.Threading.Thread.Sleep(200);
-                                if (RedataNum == 15)
+                                if (RedataNum == 15 && errornum == 1)
                                     errornum = 4;
                             }
                             if (errornum == 4)
@@ -373,6 +376,7 @@ namespace NorviRio
         private void starUpdate_h_Click(object sender, RoutedEventArgs e)
         {
             System.Threading.Thread.Sleep(400);
+            readrobotnum();
             if (helperEntity != null && !string.IsNullOrEmpty(helperEntity.filePath))
             {
                 t = new Thread(this.dataFromFile);
@@ -385,7 +389,6 @@ namespace NorviRio
                 t.Start();
             }
             System.Threading.Thread.Sleep(400);
-            readrobotnum();
         }
 
         /// <summary>
@@ -417,6 +420,7 @@ namespace NorviRio
             try
             {
                 updateHintStr("updatedd");
+                updatafailflag = false;
                 this.Dispatcher.Invoke(new Action(() => starUpdate_h.IsEnabled = false));
                 //设置当前锁定状态
                 PluginInstance.SetMSG(MSGType.LockHost, LockHostType.Lock);
@@ -519,6 +523,11 @@ namespace NorviRio
                     new Thread(new ThreadStart(sendUpdateResult)).Start();
                     System.Threading.Thread.Sleep(500);
                 }
+                else
+                {
+                    PluginInstance.SetMSG(MSGType.LockHost, LockHostType.Unlock);
+                    this.Dispatcher.Invoke(new Action(() => starUpdate_h.IsEnabled = true));
+                }
                 t.Abort();
             }
             catch (Exception ex)
@@ -589,6 +598,10 @@ namespace NorviRio
                 }
                 waitrobotreturndata();
             }
+            else
+            {
+                updateHintStr("cantGetUpdateFile");
+            }
         }
 
         /// <summary>
@@ -643,7 +656,8 @@ namespace NorviRio
             }
             catch (Exception ex)
             {
-                
+                ZALDANOLog.WriteLog(ex);
+                updateHintStr("cantGetUpdateVersion");
             }
 
         }
@@ -675,6 +689,7 @@ namespace NorviRio
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         { 
             //**********读取更新文件数据部分
+            isUnloaded = false;
             content2 = null;
             actionType = ActionType.SNED_GET_CMD;
             dataflagfor8k = false;
