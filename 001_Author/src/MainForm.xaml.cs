@@ -63,14 +63,15 @@ namespace Author
         }
         private void MySerialPort_DataReceived(byte[] data)
         {
-            // Data that arrives after Unloaded is ignored, so no UI or thread work is started for
-            // a form that is gone.
+            // Data that arrives between Unloaded and the next Loaded is ignored, so no UI or thread
+            // work is started for a form that is gone.
             if (isUnloaded)
             {
                 return;
             }
             // Frames start at 0xE7. Bytes before the first marker are dropped, and a marker is
             // ignored while a partial frame is already buffered.
+            bool isFrameStart = false;
             for (int i = 0; i < data.Length; i++)
             {
                 if (data[i] == 0xe7)
@@ -80,6 +81,7 @@ namespace Author
                         break;
                     }
                     mData.AddRange(data.Skip(i));//跳过任何非指令数据
+                    isFrameStart = true;
                     break;
                 }
             }
@@ -91,9 +93,9 @@ namespace Author
                 mData.Clear();
             }
 
-            // A continuation chunk, one that does not start with 0xE7, is appended only while a
-            // frame is still incomplete.
-            if (mData.Count > 0 && mData.Count < 20 && data[0] != 0xe7)//定时器开启后，无线车间达标的数据情况下
+            // A continuation chunk, one that neither starts with 0xE7 nor has just started the
+            // frame above, is appended only while a frame is still incomplete.
+            if (!isFrameStart && mData.Count > 0 && mData.Count < 20 && data[0] != 0xe7)//定时器开启后，无线车间达标的数据情况下
             {
                 mData.AddRange(data);//继续附加数据,
             }
@@ -173,14 +175,14 @@ namespace Author
                     PluginInstance.SetMSG(PriraVik.MSGType.LockHost, PriraVik.LockHostType.Lock);
                     //需要计数
                     int v = 0;
-                    // Only whole 256-byte blocks are sent. For example, 1000 bytes gives 1000/256
-                    // = 3 blocks, so the last 232 bytes are not sent. Loading requires more than
-                    // 256 bytes, so there is always at least one block.
+                    // The data goes in 256-byte blocks, the last one filled up with zeros. For
+                    // example, 1000 bytes gives 4 blocks, the last holding 232 bytes and 24 zeros.
+                    // Loading requires more than 256 bytes, so there are always at least two blocks.
                     System.Threading.Thread.Sleep(800);
                     do
                     {
                         byte[] datas = new byte[256];
-                        for (int j = 0; j < 256; j++)
+                        for (int j = 0; j < 256 && v * 256 + j < strToData.Count; j++)
                         {
                             datas[j] = strToData[v * 256 + j];
                         }
@@ -188,9 +190,9 @@ namespace Author
                         // A 120 ms gap separates consecutive blocks.
                         System.Threading.Thread.Sleep(120);
                         //需要计数,传值,value是需要去刷新进度条
-                        refreshProgressBar(v, strToData.Count / 256);
+                        refreshProgressBar(v, (strToData.Count + 255) / 256);
                         v++;
-                    } while (v < strToData.Count / 256);
+                    } while (v < (strToData.Count + 255) / 256);
 
                 }
             }
@@ -236,21 +238,33 @@ namespace Author
                 {
                     filename1 = openFileDialog.FileName;
                     //打开转换出来的文件
-                    System.IO.StreamReader sr = new System.IO.StreamReader(filename1);//字符流的转换对象
+                    System.IO.StreamReader sr = new System.IO.StreamReader(mystream);//字符流的转换对象
                     // Capacity is only a sizing hint, because each text line is parsed as hex
                     // pairs into bytes.
                     strToData = new List<byte>((int)mystream.Length);
                     int bb = 0;
-                    while ((content = sr.ReadLine()) != null)
+                    try
                     {
-                        bb++;
-                        if (content != null)
+                        while ((content = sr.ReadLine()) != null)
                         {
-                            strToData.AddRange(strToHexByte_2(content));
-                        }
+                            bb++;
+                            if (content != null)
+                            {
+                                strToData.AddRange(strToHexByte_2(content));
+                            }
 
+                        }
                     }
-                    sr.Close();
+                    catch (Exception)
+                    {
+                        // A file that is not hex text loads nothing, which reports fildError below.
+                        strToData.Clear();
+                    }
+                    finally
+                    {
+                        // Closing the reader also closes the dialog's stream.
+                        sr.Close();
+                    }
                     if (filename1 != null || filename1 != null)
                     {
                         path_lb.Content = filename1;
@@ -357,6 +371,7 @@ namespace Author
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
+            isUnloaded = false;
             istartAuthor = false;
             updateProgressBar.Value = 0;
             currentDicKey = "startHint";

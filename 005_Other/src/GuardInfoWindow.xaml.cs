@@ -83,10 +83,10 @@ namespace Other
             {
                 this.WindowState = WindowState.Maximized;
             }
-            // Keeps the browser filling the window below the 35-pixel title row. For example, a
-            // 600-high window gives a 565-high browser.
-            guardWeb.Width = this.Width;
-            guardWeb.Height = this.Height-35;
+            // Keeps the browser filling the window below the 35-pixel title row in either state:
+            // an unset size lets the row stretch it, whereas Width and Height keep the restore size.
+            guardWeb.Width = double.NaN;
+            guardWeb.Height = double.NaN;
             guardWeb.Margin = new Thickness(0,0,0,0);
         }
 

@@ -65,7 +65,8 @@ namespace BRAMENO
 
                 MemoryStream ms = new MemoryStream();
                 image.Save(ms, image.RawFormat);
-                byte[] buffer = ms.GetBuffer();
+                image.Dispose();
+                byte[] buffer = ms.ToArray();
                 ms.Close();
                 return buffer;
             }

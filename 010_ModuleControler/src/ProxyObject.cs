@@ -43,7 +43,9 @@ namespace ModuleControler
                 return true;
             }
             catch (Exception e)
-            {    }
+            {
+                ZALDANOLog.WriteLog("Invoke method error: " + e);
+            }
             return false;
         }
     }

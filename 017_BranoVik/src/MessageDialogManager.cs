@@ -40,6 +40,8 @@ namespace BranoVik
         public void ShowDialogMore(string str, string AText, string NText, MSGType type)
         {
             curentMSGType = type;
+            // Each listener thread gets its own dialog and type, so a later dialog cannot change them.
+            Task<MessageDialogResult> result = null;
             this.mDispatcher.Invoke(new Action(delegate()
             {
                 MetroDialogSettings mds = new MetroDialogSettings()
@@ -49,11 +51,12 @@ namespace BranoVik
 
                 };
                 dialogResult = DialogManager.ShowMessageAsync(this.mMetroWindow,this. WarmTitle,str, MessageDialogStyle.AffirmativeAndNegative, mds);
+                result = dialogResult;
 
             }), null);
-            if (dialogResult != null)
+            if (result != null)
             {
-                new Thread(new ThreadStart(RegisterDialogResult)).Start();
+                new Thread(() => RegisterDialogResult(result, type)).Start();
 
             }
             
@@ -61,6 +64,7 @@ namespace BranoVik
         public void ShowDialogSingle(string str, string AText, MSGType type)
         {
             curentMSGType = type;
+            Task<MessageDialogResult> result = null;
             this.mDispatcher.Invoke(new Action(delegate()
             {
                 MetroDialogSettings mds = new MetroDialogSettings()
@@ -70,20 +74,21 @@ namespace BranoVik
 
                 };
                 dialogResult = DialogManager.ShowMessageAsync(this.mMetroWindow, this.WarmTitle, str, MessageDialogStyle.Affirmative, mds);
+                result = dialogResult;
 
             }), null);
-            if (dialogResult != null)
+            if (result != null)
             {
-                new Thread(new ThreadStart(RegisterDialogResult)).Start();
+                new Thread(() => RegisterDialogResult(result, type)).Start();
 
             }
            
         }
-        private void RegisterDialogResult()
+        private void RegisterDialogResult(Task<MessageDialogResult> result, MSGType type)
         {
                 if (DialogResultEvent != null)
                 {
-                    DialogResultEvent(dialogResult.Result, curentMSGType);
+                    DialogResultEvent(result.Result, type);
                 }
            
           

@@ -82,7 +82,7 @@ namespace BranoVik
             //导航。参数URL （页面地址），targetFrameName 加载文档的帧。
             //postData 包含 POST 数据的字节数组。此参数经常用于服务器端脚本从客户端浏览器接收参数。
             //使用计算机上 Microsoft InternetExplorer程序安装的代理设置实施请求。参数是请求的标头信息。
-            this.guardWeb.Navigate(webUrl, targetFrameName, bytes, postData);
+            this.guardWeb.Navigate(webUrl, targetFrameName, bytes, "Content-Type: application/json\r\n");
 
             switch (this.wentity.showWebViewType)
             {
