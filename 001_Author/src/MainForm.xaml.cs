@@ -93,9 +93,9 @@ namespace Author
                 mData.Clear();
             }
 
-            // A continuation chunk, one that neither starts with 0xE7 nor has just started the
-            // frame above, is appended only while a frame is still incomplete.
-            if (!isFrameStart && mData.Count > 0 && mData.Count < 20 && data[0] != 0xe7)//定时器开启后，无线车间达标的数据情况下
+            // A continuation chunk, one that has not just started the frame above, is appended
+            // only while a frame is still incomplete, even if it begins with 0xE7.
+            if (!isFrameStart && mData.Count > 0 && mData.Count < 20)//定时器开启后，无线车间达标的数据情况下
             {
                 mData.AddRange(data);//继续附加数据,
             }

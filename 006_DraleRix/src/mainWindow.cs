@@ -204,10 +204,10 @@ namespace DraleRix
             {
                 mData.Clear();
             }
-            // Continuation chunks are appended only while a frame is open and under 20 bytes, only
-            // when this chunk did not start the frame, and only when the chunk does not itself
-            // begin with 0xE7; a chunk such as 12 bytes then 8 bytes completes a 20-byte frame.
-            if (mData.Count > 0 && mData.Count < 20 && !isNewFrame && buf[0] != 0xe7)
+            // Continuation chunks are appended only while a frame is open and under 20 bytes, and
+            // only when this chunk did not start the frame, even if it begins with 0xE7; a chunk
+            // such as 12 bytes then 8 bytes completes a 20-byte frame.
+            if (mData.Count > 0 && mData.Count < 20 && !isNewFrame)
             {
                 mData.AddRange(buf);
             }
