@@ -310,6 +310,7 @@ namespace DraleRix {
                 // LF-only files both parse.
                 string[] keyvals = resStr.Split("\r\n".ToCharArray());
                 int count = 0;
+                System.Collections.Generic.HashSet<string> keys = new System.Collections.Generic.HashSet<string>();
                 foreach (string keyval in keyvals)
                 {
                     if (keyval == null || keyval == "")
@@ -334,10 +335,6 @@ namespace DraleRix {
                         SetToDefault();
                         return; // 直接退出
                     }
-                    // This is counted before the switch, so keys with no case still count toward
-                    // the 67.
-                    count++;
-                    
                     // Keys match case-sensitively and unknown keys are ignored. A key given twice
                     // keeps its last value.
                     switch (key)
@@ -545,18 +542,22 @@ namespace DraleRix {
                             break;
                         case "ComIsOpen":
                             ComIsOpen = val;
-                            break;
+                            continue;
                         case "ComIsClose":
                             ComIsClose = val;
-                            break;
+                            continue;
+                        default:
+                            continue;
                     }
+                    // Only the 67 known texts count, each once: unknown keys, repeated keys,
+                    // ComIsOpen and ComIsClose do not.
+                    if (keys.Add(key))
+                        count++;
                 }
 
-                // 67 is the number of texts SetToDefault fills. Every well-formed line counts,
-                // including unknown keys and repeated keys, so this tests lines, not distinct
-                // known keys. 66 good lines fall back to defaults, while 67 lines that repeat one
-                // key pass. ComIsOpen and ComIsClose have cases but are not among the 67, so a
-                // file may leave them out.
+                // 67 is the number of texts SetToDefault fills, so a file that leaves out any of
+                // them falls back to defaults. ComIsOpen and ComIsClose have cases but are not
+                // among the 67, so a file may leave them out.
                 if (count < 67) // 亲们，如果你想增加读取的字段，填进去+1
                 {
                     ZALDANOLog.WriteLog("配置文件比版本要求少字段：" + count);

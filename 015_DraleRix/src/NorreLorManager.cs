@@ -85,6 +85,7 @@ namespace DraleRix
                 int size = 1024 * 8;
                 int bl = 0;
                 int len = 0;
+                string reply = "";
                 do
                 {
                     byte[] readData = new byte[size];
@@ -95,6 +96,7 @@ namespace DraleRix
                     }
                     catch (Exception ex)
                     {
+                        throw; //超时或连接中断时应答不完整，不当作完整应答
                     }
                     if (len <= 0)
                     {
@@ -103,8 +105,9 @@ namespace DraleRix
                     bl += len;
                     MyByteData myData = new MyByteData(readData, len);
                     listData.Add(myData);
+                    reply += Encoding.UTF8.GetString(readData, 0, len);
 
-                } while (len >= size);
+                } while (!reply.EndsWith(ClassSecret.IM())); //应答同请求一样以 IM() 结束（或服务器关闭连接）
 
                 if (bl <= 0)
                 {
@@ -161,6 +164,7 @@ namespace DraleRix
                     }
                     catch (Exception ex)
                     {
+                        throw; //超时或连接中断时应答不完整，不当作完整应答
                     }
                     if (len <= 0)
                     {
@@ -170,7 +174,7 @@ namespace DraleRix
                     MyByteData myData = new MyByteData(readData, len);
                     listData.Add(myData);
 
-                } while (len >= size);
+                } while (len > 0); //应答没有结束符，读到服务器关闭连接为止
 
                 if (bl <= 0)
                 {
@@ -266,8 +270,8 @@ namespace DraleRix
                 request.ContentType = "application/x-www-form-urlencoded";//这一句是必须的
                 string datefalg = DateTime.Now.Ticks.ToString("x");//这个用于分隔内容
                 request.ContentType = "multipart/form-data; boundary=" + datefalg;
-                byte[] boundarybytes = System.Text.Encoding.UTF8.GetBytes("--" + datefalg + "");//重要！
-                byte[] endbytes = System.Text.Encoding.UTF8.GetBytes("--" + datefalg + "--");
+                byte[] boundarybytes = System.Text.Encoding.UTF8.GetBytes("--" + datefalg + "\r\n");//重要！
+                byte[] endbytes = System.Text.Encoding.UTF8.GetBytes("\r\n--" + datefalg + "--\r\n");
                 int pos = path.LastIndexOf("\\");
                 string fileName = path.Substring(pos + 1);
                 //请求头部信息 
@@ -324,7 +328,7 @@ namespace DraleRix
 
             HttpWebRequest request;
             byte[] bt;
-            HttpWebResponse hwResponse;
+            HttpWebResponse hwResponse = null;
 
             try
             {
@@ -391,6 +395,11 @@ namespace DraleRix
                 Log.ZALDANOLog.WriteLog("httpPostError:" + ex);
                 outString = null;
                 return UpdateStatus.Net_RError;
+            }
+            finally
+            {
+                if (hwResponse != null)
+                    hwResponse.Close();
             }
         }
 
@@ -489,7 +498,7 @@ namespace DraleRix
         {
             HttpWebRequest request;
             byte[] bt;
-            HttpWebResponse hwResponse;
+            HttpWebResponse hwResponse = null;
 
             try
             {
@@ -583,6 +592,11 @@ namespace DraleRix
                 bl = 0;
                 return UpdateStatus.Net_Unknow;
             }
+            finally
+            {
+                if (hwResponse != null)
+                    hwResponse.Close();
+            }
         }
         /// <summary>
         /// 发送编程代码
@@ -618,6 +632,8 @@ namespace DraleRix
 
                 if (SendCodeDataTC == null)
                     throw new Exception("没有可用的链接");
+                SendCodeDataTC.Close();
+                SendCodeDataTC = null;
 
                 if (recbBytes != null && recbBytes.Length != 0)
                 {
@@ -851,7 +867,7 @@ namespace DraleRix
                 });
                 SendCodeDataTC = new TcpClient();
                 SendCodeDataTC.Connect(ad, p); //尝试连接主机Addr的Port端口
-                SendCodeDataTC.ReceiveTimeout = 2;
+                SendCodeDataTC.ReceiveTimeout = 2 * 1000;
                 NetworkStream ns = SendCodeDataTC.GetStream();
                 byte[] recbBytes = SendAndRecv(ns, str20);
 
@@ -900,7 +916,7 @@ namespace DraleRix
 
                     if (strs1 != null && strs1.Length >= 2)
                     {
-                        RegionInfo region = new RegionInfo("zh-CN");
+                        RegionInfo region = new RegionInfo(strs1[0]);
                         list.Add(region);
                     }
                 }
@@ -1090,8 +1106,8 @@ namespace DraleRix
                     request.ContentType = "application/x-www-form-urlencoded";//这一句是必须的
                     string datefalg = DateTime.Now.Ticks.ToString("x");//这个用于分隔内容
                     request.ContentType = "multipart/form-data; boundary=" + datefalg;
-                    byte[] boundarybytes = System.Text.Encoding.UTF8.GetBytes("--" + datefalg + "");//重要！
-                    byte[] endbytes = System.Text.Encoding.UTF8.GetBytes("--" + datefalg + "--");
+                    byte[] boundarybytes = System.Text.Encoding.UTF8.GetBytes("--" + datefalg + "\r\n");//重要！
+                    byte[] endbytes = System.Text.Encoding.UTF8.GetBytes("\r\n--" + datefalg + "--\r\n");
                     int pos = strPath.LastIndexOf("\\");
                     string fileName = str;
                     //请求头部信息 
@@ -1117,6 +1133,8 @@ namespace DraleRix
                     sc = (int)(response.StatusCode);
 
                     StreamReader reader2 = new StreamReader(response.GetResponseStream(), Encoding.UTF8);
+                    reader2.Close();
+                    response.Close();
                 }
                 catch (Exception ex)
                 {

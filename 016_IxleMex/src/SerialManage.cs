@@ -159,9 +159,15 @@ namespace IxleMex
             }
         }
 
+        /// <summary>
+        /// 每次收到数据都起一个线程，同一时间只让一个线程读串口并分发，数据不被拆分或打乱
+        /// </summary>
+        private readonly object dataReceivedLock = new object();
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void DataReceivedHandle()
         {
+            lock (dataReceivedLock)
             try
             {
                 // Example: 5 bytes, then 12 after 10 ms, then 12 again: the loop ends and 12 bytes
@@ -223,9 +229,9 @@ namespace IxleMex
                         }
                         break;
                     case CurrentFunctionModule.NorviRioModule:
-                        if (JMDataHandle != null)
+                        if (NorviRioDataHandle != null)
                         {
-                            this.JMDataHandle(numArray);
+                            this.NorviRioDataHandle(numArray);
                         }
                         break;
                     case CurrentFunctionModule.OterModule:

@@ -215,6 +215,97 @@ namespace DraleRix.Tests
             Assert.Null(data);
         }
 
+        /// <summary>
+        /// Answers one TCP connection on the port: reads the request, sends the reply in pieces
+        /// 50 ms apart and closes; returns what the request said. Port 0 takes a free port.
+        /// </summary>
+        static Task<string> ServeTcp(ref int port, params string[] pieces)
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, port);
+            listener.Start();
+            port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            Task.Delay(10000).ContinueWith(t => listener.Stop());
+            return Task.Run(() =>
+            {
+                try
+                {
+                    using (TcpClient client = listener.AcceptTcpClient())
+                    {
+                        NetworkStream stream = client.GetStream();
+                        byte[] request = new byte[1024];
+                        int length = stream.Read(request, 0, request.Length);
+                        foreach (string piece in pieces)
+                        {
+                            Task.Delay(50).Wait();
+                            Write(stream, Encoding.UTF8.GetBytes(piece));
+                        }
+                        return Encoding.UTF8.GetString(request, 0, length);
+                    }
+                }
+                finally
+                {
+                    listener.Stop();
+                }
+            });
+        }
+
+        [Fact]
+        public async Task GetSockets_ReplyInPiecesAfterAWait_IsReadUpToItsLineEnd()
+        {
+            int port = 0;
+            Task<string> server = ServeTcp(ref port, "{\"list\":", "[\"a.bin\",\"b.bin\"]}", "\r\n");
+
+            string reply = new NorreLorManager().getSockets("127.0.0.1", port);
+
+            Assert.Equal("{\"cmd\":1057,\"versionCode\":2}\r\n", await server);
+            Assert.Equal("{\"list\":[\"a.bin\",\"b.bin\"]}\r\n", reply);
+        }
+
+        [Fact]
+        public async Task LoginClient_ReplyInPieces_IsReadUntilTheServerCloses()
+        {
+            int port = 19771;
+            Task<string> server = ServeTcp(ref port, "result=1&", "user=a&");
+            MyStrings.GServer_IP = "127.0.0.1";
+
+            byte[] reply;
+            new NorreLorManager().loginClient(out reply, "ma=jmd&user=a&pwd=b&");
+
+            Assert.Equal("ma=jmd&user=a&pwd=b&", await server);
+            Assert.Equal("result=1&user=a&", Encoding.UTF8.GetString(reply));
+        }
+
+        [Fact]
+        public async Task HttpUploadFile_SendsAWellFormedMultipartBody()
+        {
+            string file = Path.GetTempFileName();
+            File.WriteAllText(file, "PK-zip");
+            string baseAddr;
+            Task<Seen> server = Serve(out baseAddr, "200 OK", "", "suc");
+            MyStrings.ServerAddr = baseAddr;
+
+            string recStr;
+            NorreLorManager.UpdateStatus status = new NorreLorManager().HttpUploadFile("upload-handler.php", file, out recStr);
+
+            Assert.Equal(NorreLorManager.UpdateStatus.Net_OK, status);
+            Assert.Equal("suc", recStr);
+            Assert.Matches("^--(\\w+)\r\nContent-Disposition:form-data;name=\"file\";filename=\"[^\"]+\"\r\nContent-Type:application/octet-stream\r\n\r\nPK-zip\r\n--\\1--\r\n$", (await server).Body);
+        }
+
+        [Fact]
+        public async Task GetRegionInfo_GivesTheRegionOfEachLine()
+        {
+            string baseAddr;
+            Task<Seen> server = Serve(out baseAddr, "200 OK", "", "US#us.bin\nDE#de.bin\n");
+            MyStrings.ServerAddr = baseAddr;
+
+            System.Globalization.RegionInfo[] regions;
+            NorreLorManager.GetRegionInfo(out regions);
+
+            await server;
+            Assert.Equal(new[] { "US", "DE" }, System.Array.ConvertAll(regions, r => r.Name));
+        }
+
         [Fact]
         public void AESUtil_RoundTrip_AndRandomCodeLength()
         {
