@@ -1123,13 +1123,7 @@ namespace CydeVo
 
                     if (open_firmware_flag != 108)
                     {
-                        updateTextbox(operation_tb, getDicString("updateFail"));
-                        PluginInstance.SetMSG(MSGType.ShowMessageDialog, langString.promptForAction.pleaseRestartDev);
-                        PluginInstance.SetMSG(MSGType.LockHost, LockHostType.Unlock);
-                        isStart = true;
-                        send_begin = false;
-                        send_data = false;
-                        uploadErrorLog();
+                        updateFailAndUnlock();
                         return;
                     }
                     string str;
@@ -1593,16 +1587,22 @@ namespace CydeVo
             catch (Exception e)
             {
                 ZALDANOLog.WriteLog("更新出错" + e);
-                updateTextbox(operation_tb, getDicString("updateFail"));
-                PluginInstance.SetMSG(MSGType.ShowMessageDialog, langString.promptForAction.pleaseRestartDev);
-                PluginInstance.SetMSG(MSGType.LockHost, LockHostType.Unlock);
-                isStart = true;
-                send_begin = false;
-                send_data = false;
-                uploadErrorLog();
+                updateFailAndUnlock();
             }
 
 
+        }
+
+        //升级中断：提示失败、解锁主程序、复位标志并上报结果
+        private void updateFailAndUnlock()
+        {
+            updateTextbox(operation_tb, getDicString("updateFail"));
+            PluginInstance.SetMSG(MSGType.ShowMessageDialog, langString.promptForAction.pleaseRestartDev);
+            PluginInstance.SetMSG(MSGType.LockHost, LockHostType.Unlock);
+            isStart = true;
+            send_begin = false;
+            send_data = false;
+            uploadErrorLog();
         }
 
         byte[] hex_byte = new byte[1500000];
